@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Mutable two-value holder; either value can be changed after construction.
+/// </summary>
+public class Pair<T, U>
+{
+    public Pair()
+    {
+    }
+
+    public Pair(T first, U second)
+    {
+        this.First = first;
+        this.Second = second;
+    }
+
+    public T First { get; set; }
+    public U Second { get; set; }
+};
