@@ -365,7 +365,7 @@ public class Enemy : MonoBehaviour
         
         // The angle runs from the +y axis toward +x; a hero straight below gives 180, so rot.z is
         // 0, and a hero to the right gives 90, so rot.z is 90.
-        ob.GetComponent<SkillWarning>().rot = new Vector3(0, 0, -GetAngle(this.transform.position.x, this.transform.position.y,
+        ob.GetComponent<BreathTrap>().rot = new Vector3(0, 0, -GetAngle(this.transform.position.x, this.transform.position.y,
             charactors[whoAttack].transform.position.x, charactors[whoAttack].transform.position.y) + 180);
 
         GameObject.Instantiate(ob, breathStartPosition_Main, UnityEngine.Quaternion.identity);

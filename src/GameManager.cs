@@ -51,6 +51,8 @@ public class GameManager : MonoBehaviour
     public bool isTargetBoss;
 
     public int deadCount;
+    public int money;
+    public int killCount;
 
     private int skillState = -1;         // 어떤거 클릭하는지 미리 저장해놓는거
     private int skillWay = -1;          // (특정 캐릭 선택 , 특수 클릭, 일반 클릭)
@@ -59,6 +61,14 @@ public class GameManager : MonoBehaviour
 
     private int gmAgroIndex;
 
+
+    // 모은 돈을 골드에 더해 저장
+    public void RefreshGameData()
+    {
+        Global.gold += money;
+        PlayerPrefs.SetInt("Gold", Global.gold);
+        money = 0;
+    }
 
     public bool GetIsGameOver()
     {
