@@ -63,6 +63,8 @@ public class PlayerHost
             return;
         }
         Engine.LoadScene(name);
+        // The loaded scene shows its first frame before the player can act.
+        Frames(1);
     }
 
     // The raid reads ten saved heroes, "name,job,level,passive,rank" each, listed in SelectedEmployes.
@@ -119,8 +121,16 @@ public class PlayerHost
         var button = target.GetComponent<Button>();
         if (!button.interactable) { output.WriteLine($"button {name} is not ready"); return; }
         var skill = target.GetComponent<RaidSkillBtn>();
-        if (skill) skill.Click();
-        else button.onClick.Invoke();
+        try
+        {
+            if (skill) skill.Click();
+            else button.onClick.Invoke();
+        }
+        catch (Exception e)
+        {
+            // As the engine's event system does, a failing handler is logged and play goes on.
+            Debug.LogError($"{e.GetType().Name} in the {name} button: {e.Message}");
+        }
         Frames(1);
     }
 

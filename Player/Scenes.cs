@@ -114,6 +114,10 @@ public static class Scenes
         var ads = Add<AdsManager>(Obj("AdsManager"), a => a.MGmanager = mg);
         Btn(canvas, "Ad", "Watch an ad: new passives", ads.ShowRewardedAd);
         Btn(canvas, "Raid", "Raid", () => UnityEngine.SceneManagement.SceneManager.LoadScene(RaidIndex));
+        Add<AnimateImage>(Img(canvas, "Banner").gameObject, a => { a.aniSpeed = 0.25f; a.aniSprite = Sprites("banner1", "banner2", "banner3"); });
+        var list = Obj("EmployeeList", canvas, ui: true);
+        Add<ScrollRect>(list, r => r.content = (RectTransform)Obj("Content", list, ui: true).transform);
+        Add<ScrollViewPractice>(list);
         AddCamera(false);
     }
 
@@ -431,6 +435,14 @@ public static class Scenes
         return g;
     }
 
+    // A soldier whose death hurts its king.
+    static GameObject Soldier(string name, float hp, float damage, float toBoss)
+    {
+        var g = Servant(name, hp, damage, true, k => { k.skills.isDieToAttackBoss = true; k.skills.dieToAttackBossDamage = toBoss; });
+        Add<DieToDamagedBoss>(g);
+        return g;
+    }
+
     static GameObject Trap<T>(string name, float radius, Action<T> set, float life = 0f, string tag = null) where T : MonoBehaviour
     {
         var g = Prefab(name, tag);
@@ -476,7 +488,7 @@ public static class Scenes
         var boss = Add<Boss>(g, b =>
         {
             b.bossNum = (BossName)stage;
-            b.stats.hp = hp; b.stats.damage = damage; b.stats.attSpeed = 2.4f; b.stats.level = level; b.stats.briefingCount = 5;
+            b.stats.hp = hp; b.stats.damage = damage * 2.5f; b.stats.attSpeed = 2.4f; b.stats.level = level; b.stats.briefingCount = 5;
             b.skills.widespreadTime = 240f;
             b.hpBar = Img(Obj("Bars", g, ui: true), "HpBar");
             b.castBar = Img(Obj("CastBars", g, ui: true), "CastBar");
@@ -513,7 +525,7 @@ public static class Scenes
                 Add<SkeletonEmpty>(g, e => { e.boss = g.GetComponent<Boss>(); e.Servant = new[] { Servant("Skeleton", 500, 18, true), Servant("SkeletonArcher", 350, 22, true) }; })),
             BossPrefab(9, "SkeletonKing", 14000, 48, 44, s =>
             {
-                Servants(s, 0, 20f, 2, new[] { Servant("Soldier", 400, 16, true, k => { k.skills.isDieToAttackBoss = true; k.skills.dieToAttackBossDamage = 600f; }), Servant("Guard", 500, 18, true, k => { k.skills.isDieToAttackBoss = true; k.skills.dieToAttackBossDamage = 800f; }) });
+                Servants(s, 0, 20f, 2, new[] { Soldier("Soldier", 400, 16, 600f), Soldier("Guard", 500, 18, 800f) });
                 s.isBuffSkill = true; s.buffPhase = 2; s.buffSpeed = 20f; s.buffCastTime = 0.5f;
                 s.buffEffectOb = Effect("KingBuff", 1f);
                 Add<BuffToServant>(s.buffEffectOb, b => { b.buffDamage = 1.5f; b.buffSpeed = 0.8f; });
@@ -544,7 +556,7 @@ public static class Scenes
 
     static void Wide(EnemySkill s, int phase, float speed, float damage, GameObject effect)
     {
-        s.isWideSkill = true; s.widePhase = phase; s.wideSpeed = speed; s.wideCastTime = 0.4f; s.wideDamage = damage; s.wideEffect = effect;
+        s.isWideSkill = true; s.widePhase = phase; s.wideSpeed = speed; s.wideCastTime = 0.4f; s.wideDamage = damage * 2f; s.wideEffect = effect;
     }
 
     static void Range(EnemySkill s, int phase, float speed, GameObject trap)
