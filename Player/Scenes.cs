@@ -178,7 +178,7 @@ public static class Scenes
         SetRaidSkills(gm);
 
         gm.TargetBtn = Btn(ui, "Target", "Target", gm.ClickAgroChange);
-        Btn(ui, "8M", "8M", () => gm.Click8M(2.0f));
+        Btn(ui, "8M", "8M", () => gm.Click8M(1.8f));
         Btn(ui, "Lump", "Lump", () => gm.ClickLump(0.6f));
         Btn(ui, "Tank", "Tank", gm.ClickTankTakingOver);
         gm.StopBtn = Btn(ui, "Stop", "Stop", gm.ClickStop);

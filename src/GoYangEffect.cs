@@ -22,9 +22,6 @@ public class GoYangEffect : MonoBehaviour
             Destroy(gameObject);
             return;
         }
-        if (index >= 0 && index < charactors.Length && charactors[index])
-        {
-            transform.position = charactors[index].transform.position;
-        }
+        transform.position = charactors[index].transform.position;
     }
 }
