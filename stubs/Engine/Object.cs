@@ -176,7 +176,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public Transform transform { get; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false, true) { }
         // Passing typeof(RectTransform) gives the object a RectTransform, as UI objects have.
         public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0, true)
@@ -207,8 +206,6 @@ namespace UnityEngine
             activeSelf = value;
             Runtime.ActiveChanged(this);
         }
-
-        public bool CompareTag(string t) => tag == t;
 
         public Component AddComponent(Type t)
         {
@@ -291,7 +288,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
         public void SendMessage(string methodName, SendMessageOptions options) => owner.SendMessage(methodName, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => owner.SendMessage(methodName, value, options);
-        public bool CompareTag(string t) => owner.tag == t;
     }
 
     public class Behaviour : Component

@@ -28,10 +28,6 @@ namespace UnityEngine
         }
 
         public static void Step() => Runtime.Step();
-        public static void Run(float seconds)
-        {
-            for (int i = 0, n = (int)Math.Ceiling(seconds / FixedStep - 1e-4); i < n && !QuitRequested; i++) Runtime.Step();
-        }
 
         // Presses the left mouse button over a world point for the next frame.
         public static void Click(Vector2 world)

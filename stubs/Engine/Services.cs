@@ -25,7 +25,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Engine.Log(message?.ToString(), false);
-        public static void LogWarning(object message) => Engine.Log(message?.ToString(), false);
         public static void LogError(object message) => Engine.Log(message?.ToString(), true);
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
@@ -49,14 +48,10 @@ namespace UnityEngine
 
         static Dictionary<string, string> Values { get { if (values == null) Load(); return values; } }
 
-        public static bool HasKey(string key) => Values.ContainsKey(key);
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? v : defaultValue;
         public static int GetInt(string key, int defaultValue = 0) => int.TryParse(GetString(key, null), out var v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            float.TryParse(GetString(key, null), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var v) ? v : defaultValue;
         public static void SetString(string key, string value) { Values[key] = value; Save(); }
         public static void SetInt(string key, int value) => SetString(key, value.ToString());
-        public static void SetFloat(string key, float value) => SetString(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture));
         public static void Save() => File.WriteAllLines(path, Values.Select(p => p.Key + "=" + p.Value));
     }
 
