@@ -32,10 +32,8 @@ public class Charactor : MonoBehaviour
     private DotDamage dotInfo;
 
     // 지금 서 있는 함정과 장벽 (트리거로 추적), 함정마다 마지막 틱 시간
-    private List<BreathTrap> breathTraps = new List<BreathTrap>();
-    private List<float> breathTickTimes = new List<float>();
-    private List<DotPlate> dotPlates = new List<DotPlate>();
-    private List<float> dotPlateTickTimes = new List<float>();
+    private List<MonoBehaviour> traps = new List<MonoBehaviour>(); // BreathTrap 또는 DotPlate
+    private List<float> trapTickTimes = new List<float>();
     private List<RaidSkill_Barrier> barriers = new List<RaidSkill_Barrier>();
 
     public Animator GetAnimator()
@@ -219,35 +217,30 @@ public class Charactor : MonoBehaviour
     /// </summary>
     protected void BreathUpdate()
     {
-        for (int i = breathTraps.Count - 1; i >= 0; i--)
+        for (int i = traps.Count - 1; i >= 0; i--)
         {
-            if (breathTraps[i] == null)
+            if (traps[i] == null)
             {
-                breathTraps.RemoveAt(i);
-                breathTickTimes.RemoveAt(i);
+                traps.RemoveAt(i);
+                trapTickTimes.RemoveAt(i);
                 continue;
             }
-            if (breathTickTimes[i] + breathTraps[i].dotTickTime < Time.time)
+            BreathTrap breath = traps[i] as BreathTrap;
+            DotPlate plate = traps[i] as DotPlate;
+            if (trapTickTimes[i] + (breath != null ? breath.dotTickTime : plate.dotTickTime) < Time.time)
             {
-                breathTickTimes[i] = Time.time;
-                Demaged(breathTraps[i].damage);
+                trapTickTimes[i] = Time.time;
+                Demaged(breath != null ? breath.damage : plate.damage);
             }
         }
+    }
 
-        for (int i = dotPlates.Count - 1; i >= 0; i--)
-        {
-            if (dotPlates[i] == null)
-            {
-                dotPlates.RemoveAt(i);
-                dotPlateTickTimes.RemoveAt(i);
-                continue;
-            }
-            if (dotPlateTickTimes[i] + dotPlates[i].dotTickTime < Time.time)
-            {
-                dotPlateTickTimes[i] = Time.time;
-                Demaged(dotPlates[i].damage);
-            }
-        }
+    private static MonoBehaviour HurtingTrap(GameObject ob)
+    {
+        BreathTrap breath = ob.GetComponent<BreathTrap>();
+        if (breath != null)
+            return breath;
+        return ob.GetComponent<DotPlate>();
     }
 
     // 함정, 장벽 진입 기록 (함정 쪽 트리거는 비어 있음)
@@ -256,18 +249,11 @@ public class Charactor : MonoBehaviour
         if (!collision || !collision.gameObject)
             return;
 
-        BreathTrap breath = collision.gameObject.GetComponent<BreathTrap>();
-        if (breath != null && !breathTraps.Contains(breath))
+        MonoBehaviour trap = HurtingTrap(collision.gameObject);
+        if (trap != null && !traps.Contains(trap))
         {
-            breathTraps.Add(breath);
-            breathTickTimes.Add(Time.time);
-        }
-
-        DotPlate plate = collision.gameObject.GetComponent<DotPlate>();
-        if (plate != null && !dotPlates.Contains(plate))
-        {
-            dotPlates.Add(plate);
-            dotPlateTickTimes.Add(Time.time);
+            traps.Add(trap);
+            trapTickTimes.Add(Time.time);
         }
 
         RaidSkill_Barrier barrier = collision.gameObject.GetComponent<RaidSkill_Barrier>();
@@ -283,20 +269,11 @@ public class Charactor : MonoBehaviour
         if (!collision || !collision.gameObject)
             return;
 
-        BreathTrap breath = collision.gameObject.GetComponent<BreathTrap>();
-        int index = breathTraps.IndexOf(breath);
-        if (breath != null && index != -1)
+        int index = traps.IndexOf(HurtingTrap(collision.gameObject));
+        if (index != -1)
         {
-            breathTraps.RemoveAt(index);
-            breathTickTimes.RemoveAt(index);
-        }
-
-        DotPlate plate = collision.gameObject.GetComponent<DotPlate>();
-        index = dotPlates.IndexOf(plate);
-        if (plate != null && index != -1)
-        {
-            dotPlates.RemoveAt(index);
-            dotPlateTickTimes.RemoveAt(index);
+            traps.RemoveAt(index);
+            trapTickTimes.RemoveAt(index);
         }
 
         RaidSkill_Barrier barrier = collision.gameObject.GetComponent<RaidSkill_Barrier>();

@@ -248,6 +248,25 @@ public class RuleTests
         Assert.NotNull(Play.Find(made));
     }
 
+    // A plate hurts whoever stands in it once every dotTickTime, and stops when it goes.
+    [Fact]
+    public void APlateHurtsWhoStandsInItEachTick()
+    {
+        using var p = new Play(2, prefs: Play.Party("Defencer", "Judgement", "Battle", "Fighter", "Poison", "Ice", "Fire", "Mental", "Sniper", "Sniper"));
+        p.Fight();
+        var hero = Play.Heroes.Last();
+        hero.stats.evasionRate = 0;
+        var plate = Play.Boss.skills.throwPlateOb.GetComponent<Projectile_BossToChar>().plate;
+        plate.GetComponent<EffectDestroy>().time = 2.5f;
+        float hp = hero.stats.hp, damage = plate.GetComponent<DotPlate>().damage;
+        UnityEngine.Object.Instantiate(plate, hero.transform.position, Quaternion.identity);
+        p.Do("wait 2.4");
+        Assert.Equal(hp - 2 * damage, hero.stats.hp, 2);
+        p.Do("wait 2");
+        Assert.Null(Play.Find("Plate(Clone)"));
+        Assert.Equal(hp - 2 * damage, hero.stats.hp, 2);
+    }
+
     // Anger's one roll lands on up to three targets: here the king's two soldiers and the king.
     [Fact]
     public void AngerHitsTwoSoldiersAndTheKingInOneSwing()
