@@ -25,6 +25,9 @@ public class PlayerHost
         Scenes.Register();
         Engine.SceneLoaded += name => { printedChat.Clear(); resultShown = false; output.WriteLine("scene " + name); };
         Engine.Logged += (text, error) => { if (error && printedErrors.Add(text)) output.WriteLine("error: " + text); };
+        Engine.CanLoad = CanLoad;
+        // The Select screen that would read the saved gold is not in the game's files.
+        Global.gold = PlayerPrefs.GetInt("Gold", 5000);
     }
 
     // Runs one command line; false once the player quits or the game ends itself.
@@ -57,14 +60,16 @@ public class PlayerHost
 
     void LoadScene(string name)
     {
-        if ((name == "Raid" || name == Scenes.RaidIndex.ToString()) && PartyProblem() is string problem)
-        {
-            output.WriteLine("no party: " + problem);
-            return;
-        }
-        Engine.LoadScene(name);
         // The loaded scene shows its first frame before the player can act.
-        Frames(1);
+        if (Engine.LoadScene(name)) Frames(1);
+    }
+
+    // Every way into the raid (scene Raid, Select's Raid button, Retry) takes the party check.
+    bool CanLoad(string scene)
+    {
+        string problem = scene == "Raid" ? PartyProblem() : null;
+        if (problem != null) output.WriteLine("no party: " + problem);
+        return problem == null;
     }
 
     // The raid reads ten saved heroes, "name,job,level,passive,rank" each, listed in SelectedEmployes.
@@ -98,7 +103,7 @@ public class PlayerHost
             foreach (var box in chat.GetChat())
                 if (box && printedChat.Add(box)) output.WriteLine("chat: " + box.GetComponent<Text>().text);
         var result = Engine.Find("GameOver");
-        if (result != null && result.GetComponent<GameOverManager>() && !resultShown && Time.frameCount > 2)
+        if (result != null && result.GetComponent<GameOverManager>() && !resultShown && WindowText(result) != "")
         {
             resultShown = true;
             output.WriteLine("result: " + WindowText(result));

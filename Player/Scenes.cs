@@ -534,7 +534,7 @@ public static class Scenes
             BossPrefab(11, "SandWorm", 15000, 52, 52, s =>
             {
                 s.isSandWormSkill = true; s.SandWormPhase = 1; s.sandWormSpeed = 30f; s.sandWormCastTime = 0.3f;
-                s.SandWormEffectOb = Trap<SandwormTrap>("SandwormMouth", 1f, t => t.damage = 200f);
+                s.SandWormEffectOb = Trap<SandwormTrap>("SandwormMouth", 1f, t => t.damage = 200f, life: 1f);
                 s.isThrowPlateSkill = true; s.throwPlateSpeed = 8f; s.throwPlateCastTime = 1f; s.throwPlateLongTime = 6f; s.throwPlateOb = Plate();
             }),
             BossPrefab(12, "Scorpion", 15000, 54, 56, s => { Overlap(s, 1, 20f); Wide(s, 2, 20f, 40f, wide); }),

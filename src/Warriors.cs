@@ -84,12 +84,12 @@ public class Warriors : Charactor
     /* 대형스킬 */
     public void BigSkill(string jobDivision)
     {
-        // Without a target only the cast is reset; the chosen skill still runs, and Fight or
-        // Poison then use enemyOb.
+        // Without a target the cast is reset and the skill does not run.
         if(enemyOb==null)
         {
             attackStartTime = Time.time; bigAttackStartTime = Time.time; castBar.fillAmount = 0;
             ani.SetBool("cast", false);
+            return;
         }
 
         float finalDamage = 0;

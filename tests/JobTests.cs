@@ -352,9 +352,8 @@ public class JobTests
     [InlineData("Exit", "application quit")]
     public void Job14_WinShowsGoldSavesLevelsAndLeaves(string button, string then)
     {
-        using var p = new Play(2);
+        using var p = new Play(2, prefs: Play.Sample.Replace("Gold=5000", "Gold=1200"));
         p.Fight();
-        int gold = Global.gold;
         var levels = Play.Heroes.ToDictionary(h => h.stats.name, h => h.stats.itemLV);
         Play.Boss.Demaged(1e6f);
         var result = p.Do("wait 2.1").Split('\n').Single(l => l.StartsWith("result: "));
@@ -362,7 +361,7 @@ public class JobTests
         int won = int.Parse(cells[0].Split(' ')[0]);
         Assert.InRange(won, 30, 39);
         var saved = p.Saved();
-        Assert.Equal((gold + won).ToString(), saved["Gold"]);
+        Assert.Equal((1200 + won).ToString(), saved["Gold"]);
         Assert.Equal("3", saved["ClearStage"]);
         // Each row: name, "->", level before, level after; the record keeps the level after.
         for (int i = 0; i < 10; i++)
@@ -371,7 +370,9 @@ public class JobTests
             Assert.Equal(levels[row[0]] + "LV", row[2]);
             Assert.Equal(row[3], saved[row[0]].Split(',')[2]);
         }
-        Assert.Contains(then, p.Do("press " + button));
+        var after = p.Do("press " + button);
+        Assert.Contains(then, after);
+        Assert.DoesNotContain("result:", after);
         if (button == "Retry")
             Assert.All(Play.Heroes, h => Assert.Equal(int.Parse(saved[h.stats.name].Split(',')[2]), h.stats.itemLV));
     }

@@ -309,4 +309,46 @@ public class RuleTests
         Assert.Null(Play.Boss);
         Assert.Contains("result: ", p.Do("wait 2.1"));
     }
+
+    // A sandworm mouth that bit someone goes at the end of its clip, as the other traps do.
+    [Fact]
+    public void ASandwormMouthThatBitGoes()
+    {
+        using var p = new Play(11);
+        p.Fight();
+        var hero = Play.Heroes.First();
+        hero.stats.evasionRate = 0;
+        float hp = hero.stats.hp;
+        UnityEngine.Object.Instantiate(Play.Boss.skills.SandWormEffectOb, hero.transform.position, Quaternion.identity);
+        p.Do("wait 0.1");
+        Assert.True(hero.stats.hp < hp);
+        Assert.NotNull(Play.Find("SandwormMouth(Clone)"));
+        p.Do("wait 1");
+        Assert.Null(Play.Find("SandwormMouth(Clone)"));
+    }
+
+    // Without a target a Fighter's big skill only resets the cast: no damage dealt or credited.
+    [Fact]
+    public void FighterBigSkillWithoutTargetDoesNothing()
+    {
+        using var p = new Play(0, prefs: Play.Party("Defencer", "Fighter", "Fighter", "Fighter", "Ice", "Ice", "Holy", "Holy", "Sniper", "Sniper"));
+        p.Fight();
+        var fighter = (Warriors)Play.Hero("H1");
+        Assert.True(fighter.GetCumulativeDamage() > 0);
+        UnityEngine.Object.Destroy(Play.Boss.gameObject);
+        p.Do("wait 0.016");
+        float dealt = fighter.GetCumulativeDamage();
+        fighter.BigSkill("Fight");
+        Assert.Equal(dealt, fighter.GetCumulativeDamage());
+    }
+
+    // Every way into the raid, the command or Select's button, refuses a short party in one line.
+    [Fact]
+    public void EveryWayIntoTheRaidChecksTheParty()
+    {
+        using var p = new Play(0, prefs: Play.Party("Defencer", "Ice", "Holy"));
+        var lines = p.Do("scene Raid", "scene Select", "press Raid").Trim().Split('\n');
+        Assert.Equal(new[] { "no party", "scene Select", "no party" }, lines.Select(l => l.Split(':')[0]));
+        Assert.Equal("Select", Engine.CurrentScene);
+    }
 }

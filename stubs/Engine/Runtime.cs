@@ -17,14 +17,17 @@ namespace UnityEngine
         public static event Action<string, bool> Logged;
         public static bool QuitRequested { get; internal set; }
         public static string CurrentScene { get; internal set; } = "";
+        // The host may refuse a scene (it says why itself); the current scene then stays.
+        public static Func<string, bool> CanLoad;
 
         public static void RegisterScene(string name, int buildIndex, Action build) => Runtime.scenes.Add((name, buildIndex, build));
 
-        // Loads a scene at once (outside a frame), as the engine does with the first scene.
-        public static void LoadScene(string nameOrIndex)
+        // Loads a scene at once (outside a frame), as the engine does with the first scene; false
+        // when it is missing or refused.
+        public static bool LoadScene(string nameOrIndex)
         {
             Runtime.pendingScene = nameOrIndex;
-            Runtime.LoadPending();
+            return Runtime.LoadPending();
         }
 
         public static void Step() => Runtime.Step();
@@ -53,7 +56,7 @@ namespace UnityEngine
             Time.time = 0; Time.deltaTime = 0; Time.timeScale = 1; Time.frameCount = 0;
             QuitRequested = false;
             CurrentScene = "";
-            SceneLoaded = null; Logged = null;
+            SceneLoaded = null; Logged = null; CanLoad = null;
             Input.down = false;
         }
 
@@ -277,17 +280,18 @@ namespace UnityEngine
 
         internal static void RequestScene(string nameOrIndex) => pendingScene = nameOrIndex;
 
-        internal static void LoadPending()
+        internal static bool LoadPending()
         {
-            if (pendingScene == null) return;
+            if (pendingScene == null) return false;
             string wanted = pendingScene;
             pendingScene = null;
             var scene = scenes.FirstOrDefault(s => s.name == wanted || s.index.ToString() == wanted);
             if (scene.build == null)
             {
                 Debug.LogError($"Scene '{wanted}' couldn't be loaded because it has not been added to the build settings");
-                return;
+                return false;
             }
+            if (Engine.CanLoad != null && !Engine.CanLoad(scene.name)) return false;
             Clear();
             building = true;
             try { scene.build(); }
@@ -295,6 +299,7 @@ namespace UnityEngine
             Engine.CurrentScene = scene.name;
             foreach (var g in objects.ToList()) WakeAll(g);
             Engine.OnSceneLoaded(scene.name);
+            return true;
         }
     }
 }
