@@ -31,6 +31,7 @@ public class Boss : Enemy
         skills.throwPlateStartTime = Time.time;
         skills.ghostStartTime = Time.time;
         skills.buffStartTime = Time.time;
+        skills.sandWormStartTime = Time.time;
     }
     private void Update()
     {
@@ -325,8 +326,8 @@ public class Boss : Enemy
             Damage *= 5f;
 
         CumulativeDamage += Damage;
-        // Needs a valid agroIndex; -1 would fail here.
-        if(charactors[agroIndex].stats.state != "die")
+        // agroIndex is -1 once the boss or the whole party has died; the hit then lands on nobody.
+        if(agroIndex != -1 && charactors[agroIndex].stats.state != "die")
             charactors[agroIndex].SendMessage("Demaged", Damage, SendMessageOptions.DontRequireReceiver);
     }   
     /// <summary>
@@ -365,7 +366,7 @@ public class Boss : Enemy
 
         else
         {
-            if (charactors[agroIndex].stats.state != "die")
+            if (agroIndex != -1 && charactors[agroIndex].stats.state != "die")
                 charactors[agroIndex].SendMessage("Demaged", Damage, SendMessageOptions.DontRequireReceiver);
             CumulativeDamage += Damage;
         }

@@ -124,7 +124,8 @@ public class Enemy : MonoBehaviour
         stats.hp -= deal;
         // The bar shows the remaining fraction, e.g. 30 of 120 fills a quarter.
         hpBar.fillAmount = stats.hp / maxHP;
-        if (stats.hp <= 0.0)
+        // A second hit before the deferred destroy finds isDead set and awards nothing again.
+        if (stats.hp <= 0.0 && !isDead)
         {
             // A minion flagged this way passes its set damage on to the boss when it dies.
             if (skills.isDieToAttackBoss && GameObject.FindGameObjectWithTag("Boss"))

@@ -219,15 +219,15 @@ public class GameManager : MonoBehaviour
                 {                                               // 선택한 캐릭터가 아무도 없을 경우
                     clickFrame.GetComponent<ClickFrame>().pos = nowclickedObject.transform.parent.gameObject;
                     clickFrame.GetComponent<ClickFrame>().isOn = true;
-                    clickedObject = nowclickedObject;
+                    clickedObject = nowclickedObject.transform.parent.gameObject;
                     charMoveInfo.charName = nowclickedObject.transform.parent.GetComponent<Charactor>().stats.name;
                     charMoveInfo.isCharactorClick = true;
                 }
                 else
                 {
-                    if (nowclickedObject == clickedObject)                  // 클릭한 캐릭터가 같을 경우
+                    if (nowclickedObject.transform.parent.gameObject == clickedObject)                  // 클릭한 캐릭터가 같을 경우
                     {
-                        if (nowclickedObject == clickedObject)              // 클릭한 캐릭터를 한 번더 클릭한 경우
+                        if (nowclickedObject.transform.parent.gameObject == clickedObject)              // 클릭한 캐릭터를 한 번더 클릭한 경우
                         {
                             clickFrame.GetComponent<ClickFrame>().isOn = false;
                             charMoveInfo.charName = string.Empty;
@@ -729,19 +729,25 @@ public class GameManager : MonoBehaviour
             return;
         }
 
-        // Cycles the aggro holder through the count of living tanks. The index still points into
-        // the whole charactor array, so this only picks a tank when the living tanks occupy the
-        // first slots.
+        // Cycles the aggro holder through the living tanks: gmAgroIndex counts living tanks, not
+        // array slots.
         gmAgroIndex++;
         gmAgroIndex %= tankCount;
 
-        // Clears haveAgro only on the first tankCount entries before giving it to the chosen one.
-        for (int i = 0; i < tankCount; i++)
+        // Clears haveAgro on every entry and finds the array slot of the gmAgroIndex-th living
+        // tank, which then gets it.
+        int tankIndex = -1;
+        int livingTank = 0;
+        for (int i = 0; i < charactor.Length; i++)
         {
             charactor[i].stats.haveAgro = false;
+            if (charactor[i].stats.damageType == "tank" && charactor[i].stats.state != "die" && livingTank++ == gmAgroIndex)
+            {
+                tankIndex = i;
+            }
         }
 
-        charactor[gmAgroIndex].stats.haveAgro = true;
+        charactor[tankIndex].stats.haveAgro = true;
     }
 
     public void ClickLump(float val)

@@ -75,15 +75,18 @@ public class GhostTrap : MonoBehaviour
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        // Entry is counted once and never decremented, so leaving keeps the share and the mark.
+        // Each member is counted on its first entry only and never decremented, so leaving keeps
+        // the share and the mark.
         if (collision.gameObject.tag == "Charactor")
         {
             for (int i = 0; i < charactor.Length; i++)
             {
-                if (collision.gameObject == charactor[i].gameObject)
+                if (collision.gameObject == charactor[i].gameObject && !saveIndex[i])
+                {
                     saveIndex[i] = true;
+                    manCount++;
+                }
             }
-            manCount++;
             Debug.Log(manCount);
         }
     }

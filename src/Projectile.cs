@@ -13,6 +13,7 @@ public class Projectile : MonoBehaviour
     public Vector2 destination;
     public GameObject castCharactor;
     bool isStart;
+    bool isHit; // 이미 맞혔음 (Destroy는 프레임 끝에 일어난다)
     float angle;
     public bool snakeMode;
     public bool lastMode;
@@ -84,8 +85,11 @@ public class Projectile : MonoBehaviour
     private void OnTriggerEnter2D(Collider2D collision)
     {
 
-        if (collision.gameObject.tag == "Boss" || collision.gameObject.tag == "Enemy")
+        // Destroy waits for the frame's end, so a second collider entered in the same step is passed
+        // over: only the first target is hit.
+        if (!isHit && (collision.gameObject.tag == "Boss" || collision.gameObject.tag == "Enemy"))
         {
+            isHit = true;
             // KON shots also interrupt the target's cast, and they add nothing to the caster's
             // cumulative damage.
             if (KONMode)

@@ -13,6 +13,7 @@ public class Projectile_FireBall : MonoBehaviour
     public Vector2 destination;
     public GameObject castCharactor;
     bool isStart;
+    bool isHit; // 이미 터졌음 (Destroy는 프레임 끝에 일어난다)
     float angle;
     public float splashRange;
     public bool snakeMode;
@@ -92,8 +93,10 @@ public class Projectile_FireBall : MonoBehaviour
     private void OnTriggerEnter2D(Collider2D collision)
     {
 
-        if (collision.gameObject.tag == "Boss" || collision.gameObject.tag == "Enemy")
+        // A second collider entered in the same step, before the destroy, does not splash again.
+        if (!isHit && (collision.gameObject.tag == "Boss" || collision.gameObject.tag == "Enemy"))
         {
+            isHit = true;
             GameObject tmpEff=Instantiate(effect, (Vector2)transform.position + dir * 0.1f, Quaternion.identity);
 
             for (int i = 0; i < servants.Length; i++)

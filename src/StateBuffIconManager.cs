@@ -42,23 +42,20 @@ public class StateBuffIconManager : MonoBehaviour
 
         if (ct.buffdebuff.barrier != 0 || ct.buffdebuff.Invincibility != 0 || ct.buffdebuff.painRelief!=0)
         {
-            // The sprite is chosen only when the icon turns on, so a higher-priority buff gained
-            // while another is shown does not change the icon until all buffs end.
-            if (!buffImage.enabled)
+            // The sprite is chosen every frame, so the icon always shows the highest-priority buff
+            // still running.
+            buffImage.enabled = true;
+            if (ct.buffdebuff.Invincibility != 0)
             {
-                buffImage.enabled = true;
-                if (ct.buffdebuff.Invincibility != 0)
-                {
-                    buffImage.sprite = invicibilityIcon;
-                }
-                else if (ct.buffdebuff.painRelief != 0)
-                {
-                    buffImage.sprite = painIcon;
-                }
-                else if (ct.buffdebuff.barrier != 0)
-                {
-                    buffImage.sprite = barrierIcon;
-                }
+                buffImage.sprite = invicibilityIcon;
+            }
+            else if (ct.buffdebuff.painRelief != 0)
+            {
+                buffImage.sprite = painIcon;
+            }
+            else if (ct.buffdebuff.barrier != 0)
+            {
+                buffImage.sprite = barrierIcon;
             }
         }
         else if (buffImage.enabled)

@@ -127,6 +127,10 @@ public class JobTests
         p.Do(Play.Click(gale.transform.position), Play.Click(gale.transform.position), "click -6 0", "wait 1");
         Assert.False(frame.isOn);
         Assert.Equal(galeAt, gale.transform.position);
+        // Chosen in the field, let go by its own frame (7).
+        p.Do(Play.Click(gale.transform.position), "press Frame 7", "click -6 0", "wait 1");
+        Assert.False(frame.isOn);
+        Assert.Equal(galeAt, gale.transform.position);
         // A click on another hero walks the selected one up to it, 0.2 of the way short.
         var iven = Play.Hero("Iven").transform.position;
         p.Do(Play.Click(galeAt), Play.Click(iven), "wait 1");
@@ -155,6 +159,11 @@ public class JobTests
         Assert.True(Play.Hero("Brom").stats.haveAgro);
         Assert.False(Play.Hero("Aria").stats.haveAgro);
         Assert.Equal(Play.Hero("Brom").transform.position, (Vector3)Play.Boss.GetAgroPosition());
+        // With the first tank dead, Tank keeps aggro on the living one.
+        Play.Kill(Play.Hero("Aria"));
+        p.Do("press Tank");
+        Assert.False(Play.Hero("Aria").stats.haveAgro);
+        Assert.True(Play.Hero("Brom").stats.haveAgro);
         var target = Play.Find("Target").GetComponent<Image>();
         p.Do("press Target");
         Assert.True(Play.Gm.isTargetBoss);
@@ -219,9 +228,11 @@ public class JobTests
         Assert.Equal(2, servants.Length);
         p.Do("wait 4");
         Assert.All(servants, s => Assert.True(s.GetCumulativeDamage() > 0));
-        // A soldier's death hurts the king by its dieToAttackBossDamage.
+        // A soldier's death hurts the king by its dieToAttackBossDamage, once, though a second hit
+        // lands before it goes.
         var king = Play.Boss;
         float kingHp = king.stats.hp;
+        servants[0].Demaged(1e6f);
         servants[0].Demaged(1e6f);
         Assert.Equal(kingHp - servants[0].skills.dieToAttackBossDamage, king.stats.hp);
         king.Demaged(1e6f);

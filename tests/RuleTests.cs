@@ -282,8 +282,9 @@ public class RuleTests
             float dealt = anger.GetCumulativeDamage(), king = Play.Boss.stats.hp;
             var hp = soldiers.Select(s => s.stats.hp).ToArray();
             p.Do("wait 0.016");
+            // The soldiers' and king's health differ, so one roll shows in each to float precision.
             float swing = anger.GetCumulativeDamage() - dealt, roll = hp[0] - soldiers[0].stats.hp;
-            if (swing > 0 && roll > 0 && hp[1] - soldiers[1].stats.hp == roll && king - Play.Boss.stats.hp >= roll)
+            if (swing > 0 && roll > 0 && Math.Abs(hp[1] - soldiers[1].stats.hp - roll) < 0.01f && king - Play.Boss.stats.hp >= roll - 0.01f)
             {
                 Assert.Equal(3 * roll, swing, 2);
                 return;
