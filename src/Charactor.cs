@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Base of every hero (Warriors, Casters, Priests): health, buffs and debuffs, damage taken,
@@ -10,7 +11,7 @@ public class Charactor : MonoBehaviour
 {
     public Stats stats;
     public BuffDebuffs buffdebuff;
-    public UnityEngine.UI.Image castBar; // 캐스팅바
+    public Image castBar; // 캐스팅바
 
     protected Boss boss;
     protected GameManager gm;

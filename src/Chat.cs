@@ -434,7 +434,7 @@ public class Chat : MonoBehaviour {
     {
 		while (true)
 		{
-			GameObject goChatBox = Instantiate(chatBox, transform, false) as GameObject;
+			GameObject goChatBox = Instantiate(chatBox, transform, false);
 			goChatBox.GetComponent<Text>().text = string.Empty;
 			goChatBox.GetComponent<Text>().color = chatColor;
 			chatQue.Enqueue(goChatBox);

@@ -4,17 +4,17 @@ using UnityEngine.UI;
 // 잡몹 및 보스 클래스
 public class Enemy : MonoBehaviour
 {
-    public UnityEngine.GameObject targetEffect; // 몬스터 찍을 시 나타나는 타겟이펙트
-    public UnityEngine.GameObject deadEffect; // 몬스터 사망 이펙트
+    public GameObject targetEffect; // 몬스터 찍을 시 나타나는 타겟이펙트
+    public GameObject deadEffect; // 몬스터 사망 이펙트
     public float deadEffectScale; // 사망 이펙트 크기
     public EnemyStats stats; // 몬스터 공통 스탯
     public EnemySkill skills; // 몬스터 스킬관련 정보
-    public UnityEngine.UI.Image hpBar; // 체력바
-    public UnityEngine.UI.Image castBar; // 캐스팅바
-    protected UnityEngine.GameObject servantsParentGameObject; // 보스의 랜덤 서번트 소환시 서번트들 저장할 게임오브젝트
+    public Image hpBar; // 체력바
+    public Image castBar; // 캐스팅바
+    protected GameObject servantsParentGameObject; // 보스의 랜덤 서번트 소환시 서번트들 저장할 게임오브젝트
     protected GameManager gm;
-    protected UnityEngine.Animator ani;
-    protected UnityEngine.SpriteRenderer sr;
+    protected Animator ani;
+    protected SpriteRenderer sr;
     protected Charactor[] charactors; // 게임상 존재하는 캐릭터들
     protected int servantIndex; // 레이어 순서 지정해주는 정보
     protected float attackStartTime; // 어택 타이밍을 잡아주기 위한 시간
@@ -176,7 +176,7 @@ public class Enemy : MonoBehaviour
     }
 
     // 플레이트를 영웅에게 발사 스킬의 디버프 영웅선정 함수
-    protected void MakeThrowPlate(UnityEngine.GameObject ob, float longTime, BossName name)
+    protected void MakeThrowPlate(GameObject ob, float longTime, BossName name)
     {
         int non_tanker_num = 0;
         int tanker_num = 0;
@@ -221,24 +221,24 @@ public class Enemy : MonoBehaviour
             startPosition.y += 0.5f;
         }
 
-        rand_index = UnityEngine.Random.Range(0, non_tanker_num);
+        rand_index = Random.Range(0, non_tanker_num);
         // Aim 0.25 below the hero, then scatter up to 0.7 sideways and 0.35 vertically so plates
         // do not always land dead centre.
         Vector2 destination = charactors[non_tanker_Index[rand_index]].transform.position;
         destination.y -= 0.25f;
-        destination.x += UnityEngine.Random.Range(-0.7f, 0.7f);
-        destination.y += UnityEngine.Random.Range(-0.35f, 0.35f);
+        destination.x += Random.Range(-0.7f, 0.7f);
+        destination.y += Random.Range(-0.35f, 0.35f);
 
         // Written to the prefab before Instantiate so the spawned copy carries the flight time and
         // landing point.
         ob.GetComponent<Projectile_BossToChar>().longTime = longTime;
         ob.GetComponent<Projectile_BossToChar>().destination = destination;
 
-        UnityEngine.Object.Instantiate(ob, startPosition, UnityEngine.Quaternion.identity);
+        Instantiate(ob, startPosition, Quaternion.identity);
     }
 
     // 무덤 함정 만드는 함수
-    protected void MakeTrap(UnityEngine.GameObject ob)
+    protected void MakeTrap(GameObject ob)
     { 
         int non_tanker_num = 0;
         int tanker_num = 0;
@@ -275,32 +275,32 @@ public class Enemy : MonoBehaviour
         }
 
         // 랜덤 무덤함정 생성
-        rand_index = UnityEngine.Random.Range(0, non_tanker_num);
+        rand_index = Random.Range(0, non_tanker_num);
         Vector2 trapPos = charactors[non_tanker_Index[rand_index]].transform.position;
         // Placed 0.2 below the hero's position.
         trapPos.y -= 0.2f;
 
         // 무덤 생성하기
-        UnityEngine.Object.Instantiate(ob, trapPos, UnityEngine.Quaternion.identity);
+        Instantiate(ob, trapPos, Quaternion.identity);
     }
 
     // 버프 오브젝트 생성 함수
-    protected void MakeBuffEffect(UnityEngine.GameObject ob)
+    protected void MakeBuffEffect(GameObject ob)
     {
-        UnityEngine.Object.Instantiate(ob, transform.position, UnityEngine.Quaternion.identity);
+        Instantiate(ob, transform.position, Quaternion.identity);
     }
 
     // 모래 지렁이 보스의 Attack 방식 이펙트용
-    protected void MakeSandWormEffect(UnityEngine.GameObject ob)
+    protected void MakeSandWormEffect(GameObject ob)
     {
         Vector2 effectStartPos = transform.position;
         effectStartPos.y -= 1f;
         effectStartPos.x += 0.05f;
-        UnityEngine.Object.Instantiate(ob, effectStartPos, UnityEngine.Quaternion.identity);
+        Instantiate(ob, effectStartPos, Quaternion.identity);
     }
 
     // 유령 횃불을 번갈아 소환하게 해주는 함수
-    protected void MakeGhostTrap(UnityEngine.GameObject ob, int count)
+    protected void MakeGhostTrap(GameObject ob, int count)
     {
         Vector2 makePosition;
         // Even counts spawn at the left spot and odd counts at the right, so repeated calls
@@ -313,11 +313,11 @@ public class Enemy : MonoBehaviour
         {
             makePosition = new Vector2(0.6f, 0f);
         }
-        UnityEngine.Object.Instantiate(ob, makePosition, UnityEngine.Quaternion.identity);
+        Instantiate(ob, makePosition, Quaternion.identity);
     }
 
     // Breath 레이저 생성수 하는 함수
-    protected void MakeBreath(UnityEngine.GameObject ob, BossName name)
+    protected void MakeBreath(GameObject ob, BossName name)
     {
         bool[] isCast = new bool[charactors.Length];
         int[] non_die_who = new int[charactors.Length];
@@ -369,7 +369,7 @@ public class Enemy : MonoBehaviour
         ob.GetComponent<BreathTrap>().rot = new Vector3(0, 0, -GetAngle(this.transform.position.x, this.transform.position.y,
             charactors[whoAttack].transform.position.x, charactors[whoAttack].transform.position.y) + 180);
 
-        GameObject.Instantiate(ob, breathStartPosition_Main, UnityEngine.Quaternion.identity);
+        Instantiate(ob, breathStartPosition_Main, Quaternion.identity);
     }
 
     public void BreathStart()
@@ -385,7 +385,7 @@ public class Enemy : MonoBehaviour
     }
     
     // 몬스터 분열을 소환하는 함수
-    protected void MakeServant(UnityEngine.GameObject ob, int servantIndex, int servantCount, MakeSevantMode mode)
+    protected void MakeServant(GameObject ob, int servantIndex, int servantCount, MakeSevantMode mode)
     {
         int rand_num1;
         int servant_num = servantCount;
@@ -416,7 +416,7 @@ public class Enemy : MonoBehaviour
             else if (mode == MakeSevantMode.Multiplication)
             {
                 // Four equal choices: right, left, down or up by 0.8.
-                int randDir = UnityEngine.Random.Range(0, 4);
+                int randDir = Random.Range(0, 4);
                 if (randDir == 0)
                 {
                     createPos.x += 0.8f;
@@ -438,13 +438,13 @@ public class Enemy : MonoBehaviour
             // Set on the prefab before Instantiate so the clone starts with this sorting order.
             ob.GetComponent<SpriteRenderer>().sortingOrder = servantIndex;
 
-            UnityEngine.Object.Instantiate(ob, createPos, UnityEngine.Quaternion.identity, servantsParentGameObject.transform);
+            Instantiate(ob, createPos, Quaternion.identity, servantsParentGameObject.transform);
         }
 
     }
 
     // 보스의 서번트 소환이 필요함
-    protected void MakeServant(UnityEngine.GameObject ob, int servantIndex, int servantCount, MakeSevantMode mode, BossName bossName)
+    protected void MakeServant(GameObject ob, int servantIndex, int servantCount, MakeSevantMode mode, BossName bossName)
     {
         int rand_num1;
         int servant_num = servantCount;
@@ -503,7 +503,7 @@ public class Enemy : MonoBehaviour
             else if (mode == MakeSevantMode.Multiplication)
             {
                 // The boss version only offsets right or down.
-                int randDir = UnityEngine.Random.Range(0, 2);
+                int randDir = Random.Range(0, 2);
                 
                 if (randDir == 0)
                 {
@@ -519,7 +519,7 @@ public class Enemy : MonoBehaviour
             // Only the parameter is raised, so each servant of this call sorts one above the last
             // while the field keeps its value.
             servantIndex++;
-            UnityEngine.Object.Instantiate(ob, createPos, UnityEngine.Quaternion.identity, servantsParentGameObject.transform);
+            Instantiate(ob, createPos, Quaternion.identity, servantsParentGameObject.transform);
         }
 
     }
@@ -532,14 +532,14 @@ public class Enemy : MonoBehaviour
         if (bossName == BossName.Scorpion)
         {
             // One roll per cast, shared by every hero: 100 damage lands between 95 and 105.
-            deal = UnityEngine.Random.Range(damage * 0.95f, damage * 1.05f);
+            deal = Random.Range(damage * 0.95f, damage * 1.05f);
             // The scorpion effect spawns where the prefab itself sits, not on the boss.
-            UnityEngine.Object.Instantiate(skills.wideEffect, skills.wideEffect.transform.position, skills.wideEffect.transform.rotation);
+            Instantiate(skills.wideEffect, skills.wideEffect.transform.position, skills.wideEffect.transform.rotation);
         }
         else
         {
-            deal = UnityEngine.Random.Range(damage * 0.95f, damage * 1.05f);
-            UnityEngine.Object.Instantiate(skills.wideEffect, transform.position, UnityEngine.Quaternion.identity);
+            deal = Random.Range(damage * 0.95f, damage * 1.05f);
+            Instantiate(skills.wideEffect, transform.position, Quaternion.identity);
         }
 
         for (int i = 0; i < charactors.Length; i++)
@@ -593,7 +593,7 @@ public class Enemy : MonoBehaviour
     // 몬스터가 죽을 때 이펙트 생성 함수
     protected void DeadEffect()
     {
-        GameObject dead = GameObject.Instantiate(deadEffect, transform.position, UnityEngine.Quaternion.identity) as GameObject;
+        GameObject dead = Instantiate(deadEffect, transform.position, Quaternion.identity);
         dead.transform.localScale = new Vector3(deadEffectScale, deadEffectScale, deadEffectScale);
         // The beam is removed before the enemy goes, so it cannot outlive its caster.
         BreathEnd();

@@ -27,7 +27,7 @@ public class KON_Tail : MonoBehaviour {
 		Vector2 dir = boss.transform.position - transform.position;
 		dir.Normalize();
 		poison.GetComponent<Projectile>().dir = dir;
-		GameObject poi = Instantiate(poison, transform.position, Quaternion.identity)as GameObject;
+		GameObject poi = Instantiate(poison, transform.position, Quaternion.identity);
 		poi.GetComponent<Projectile>().StartAttack();
 		lastClick--;
 		gameObject.GetComponentInChildren<Text>().text = "x " + lastClick;
