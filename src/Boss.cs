@@ -39,7 +39,7 @@ public class Boss : Enemy
         if (gm.GetIsStartGame() && gm.GetIsStartMove())
         {
             // Phase and its speed changes are applied before a cast is picked this frame.
-            Pattern((int)bossNum);
+            Pattern(bossNum);
             ani.SetBool("cast", true);
             if (skills.isOverlapCast)
             {
@@ -236,67 +236,58 @@ public class Boss : Enemy
             attSpeed *= 0.5f;
         }
 
-        float overlapSpeed = skills.overlapSpeed;
-        float rangeSpeed = skills.rangeSpeed;
-        float throwPlateSpeed = skills.throwPlateSpeed;
-        float breathSpeed = skills.breathSpeed;
-        float servantSpeed = skills.servantSpeed;
-        float ghostSpeed = skills.ghostSpeed;
-        float wideSpeed = skills.wideSpeed;
-        float buffSpeed = skills.buffSpeed;
-        float sandwormSpeed = skills.sandWormSpeed;
         // Skills are tried in this order; the first ready skill starts and ends the call.
-        if (skills.isOverlapSkill && skills.overlapPhase <= phase && skills.overlapStartTime + overlapSpeed < Time.time)
+        if (skills.isOverlapSkill && skills.overlapPhase <= phase && skills.overlapStartTime + skills.overlapSpeed < Time.time)
         {
             skills.isOverlapCast = true;
             skills.overlapStartTime = Time.time;
             return;
         }
-        else if (skills.isWideSkill && skills.widePhase <= phase && skills.wideStartTime + wideSpeed < Time.time)
+        else if (skills.isWideSkill && skills.widePhase <= phase && skills.wideStartTime + skills.wideSpeed < Time.time)
         {
             skills.isWideCast = true;
             skills.wideStartTime = Time.time;
             return;
         }
-        else if (skills.isBreathSkill && skills.breathPhase <= phase && skills.breathStartTime + breathSpeed < Time.time)
+        else if (skills.isBreathSkill && skills.breathPhase <= phase && skills.breathStartTime + skills.breathSpeed < Time.time)
         {
             // Breath spawns at once instead of using a cast bar.
             MakeBreath(skills.breathOb, bossNum);
             skills.breathStartTime = Time.time;
             return;
         }
-        else if (skills.isRangeSkill && skills.rangePhase <= phase && skills.rangeStartTime + rangeSpeed < Time.time)
+        else if (skills.isRangeSkill && skills.rangePhase <= phase && skills.rangeStartTime + skills.rangeSpeed < Time.time)
         {
             skills.isRangeCast = true;
             skills.rangeStartTime = Time.time;
             return;
         }
-        else if (skills.isThrowPlateSkill && skills.throwPlatePhase <= phase && skills.throwPlateStartTime + throwPlateSpeed < Time.time)
+        else if (skills.isThrowPlateSkill && skills.throwPlatePhase <= phase && skills.throwPlateStartTime + skills.throwPlateSpeed < Time.time)
         {
             skills.isThrowPlateCast = true;
             skills.throwPlateStartTime = Time.time;
             return;
         }
-        else if (skills.isServantSkill && skills.servantPhase <= phase && skills.servantStartTime + servantSpeed - skills.servantMinTime < Time.time)
+        else if (skills.isServantSkill && skills.servantPhase <= phase && skills.servantStartTime + skills.servantSpeed - skills.servantMinTime < Time.time)
         {
             skills.isServantCast = true;
             skills.servantStartTime = Time.time;
             skills.servantMinTime = 0;
             return;
         }
-        else if (skills.isGhostSkill && skills.ghostPhase <= phase && skills.ghostStartTime + ghostSpeed < Time.time)
+        else if (skills.isGhostSkill && skills.ghostPhase <= phase && skills.ghostStartTime + skills.ghostSpeed < Time.time)
         {
             skills.isGhostCast = true;
             skills.ghostStartTime = Time.time;
             return;
         }
-        else if (skills.isBuffSkill && skills.buffPhase <= phase && skills.buffStartTime + buffSpeed < Time.time)
+        else if (skills.isBuffSkill && skills.buffPhase <= phase && skills.buffStartTime + skills.buffSpeed < Time.time)
         {
             skills.isBuffCast = true;
             skills.buffStartTime = Time.time;
             return;
         }
-        else if (skills.isSandWormSkill && skills.SandWormPhase <= phase && skills.sandWormStartTime + sandwormSpeed < Time.time)
+        else if (skills.isSandWormSkill && skills.SandWormPhase <= phase && skills.sandWormStartTime + skills.sandWormSpeed < Time.time)
         {
             skills.isSandWormCast = true;
             skills.sandWormStartTime = Time.time;
@@ -375,9 +366,9 @@ public class Boss : Enemy
     /// <summary>
     /// Sets phase from the health bar fill and applies that phase's tuning.
     /// </summary>
-    private void Pattern(int BossNum)
+    private void Pattern(BossName bossName)
     {
-        switch ((BossName)BossNum)
+        switch (bossName)
         {
             case BossName.Slime:
                 // Thresholds run high to low; a fill of 0.5 gives phase 1.

@@ -191,7 +191,6 @@ public class Chat : MonoBehaviour {
 	string MakeChat(string chatName, ChatProperty property)
 	{
 		int chatChoice = 0;
-		string chatToDB = string.Empty;
 
 		// This assigns this GameObject's name, which the composed line reads back.
 		name = chatName;
@@ -422,8 +421,7 @@ public class Chat : MonoBehaviour {
 				break;
         }
 
-		chatToDB = name + " : " + chat;
-		return chatToDB;
+		return name + " : " + chat;
 	}
 	/// <summary>
 	/// Splits text across boxes by width, where ASCII counts 1 and anything else counts 2, breaking

@@ -126,7 +126,7 @@ public class GameManager : MonoBehaviour
     {
         QualitySettings.vSyncCount = 0; // VSync를 꺼서 FPS값을 바꿀 수 있게 함
         Application.targetFrameRate = 60; // FPS값 60으로 지정
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         Screen.SetResolution(1280, 720, false); // 화면 비율은 16:9로 지정
     }
 
@@ -196,7 +196,7 @@ public class GameManager : MonoBehaviour
             GameObject tail = GetClickedObject(mask);
 
             // A tail click counts only when its lastClick is above zero.
-            if (tail != null && tail.GetComponent<KON_Tail>().lastClick > 0.0f)
+            if (tail != null && tail.GetComponent<KON_Tail>().lastClick > 0)
             {
                 tail.GetComponent<KON_Tail>().ClickThisOb();
             }

@@ -46,16 +46,15 @@ public class Projectile : MonoBehaviour
             OutDestroyObject();
             if (!snakeMode)
                 transform.position = new Vector2(transform.position.x + dir.x * Time.deltaTime * speed, transform.position.y + dir.y * Time.deltaTime * speed);
-            else if (snakeMode)
+            else
             {
-                Vector2 newDir = new Vector2(dir.x, dir.y);
                 // Faces the sprite along the step about to be taken. GetAngle measures clockwise
                 // from +y, so negating it and adding 90 gives the z rotation: a step straight
                 // right gives 90 and a rotation of 0.
-                transform.eulerAngles = new Vector3(0, 0, -GetAngle(transform.position.x, transform.position.y, transform.position.x + newDir.x * Time.deltaTime * speed, transform.position.y + newDir.y * Time.deltaTime * speed + Mathf.Sin(angle)*0.01f) + 90);
+                transform.eulerAngles = new Vector3(0, 0, -GetAngle(transform.position.x, transform.position.y, transform.position.x + dir.x * Time.deltaTime * speed, transform.position.y + dir.y * Time.deltaTime * speed + Mathf.Sin(angle)*0.01f) + 90);
                 // The sine term adds up to 0.01 units of vertical wobble per frame, whatever the
                 // frame time. With angle growing by 0.1 per frame, one wave takes about 63 frames.
-                transform.position = new Vector2(transform.position.x + newDir.x * Time.deltaTime * speed, transform.position.y + newDir.y * Time.deltaTime * speed + Mathf.Sin(angle) * 0.01f);
+                transform.position = new Vector2(transform.position.x + dir.x * Time.deltaTime * speed, transform.position.y + dir.y * Time.deltaTime * speed + Mathf.Sin(angle) * 0.01f);
                 angle += 0.1f;
             }
         }
@@ -96,13 +95,13 @@ public class Projectile : MonoBehaviour
             {
                 collision.gameObject.SendMessage("Demaged", damage, SendMessageOptions.DontRequireReceiver);
                 collision.gameObject.SendMessage("CancelCast", SendMessageOptions.DontRequireReceiver);
-                GameObject tmpEff = Instantiate(effect, (Vector2)transform.position + dir * 0.1f, Quaternion.identity);
+                Instantiate(effect, (Vector2)transform.position + dir * 0.1f, Quaternion.identity);
                 Destroy(gameObject);
             }
             else
             {
                 collision.gameObject.SendMessage("Demaged", damage, SendMessageOptions.DontRequireReceiver);
-                GameObject tmpEff = Instantiate(effect, (Vector2)transform.position + dir * 0.1f, Quaternion.identity);
+                Instantiate(effect, (Vector2)transform.position + dir * 0.1f, Quaternion.identity);
                 // castCharactor must carry a Casters component.
                 castCharactor.transform.GetComponent<Casters>().AddCumulativeDamage(damage);
                 Destroy(gameObject);

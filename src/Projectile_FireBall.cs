@@ -58,13 +58,12 @@ public class Projectile_FireBall : MonoBehaviour
             DebugCircle(transform.position, Color.red);
             if (!snakeMode)
                 transform.position = new Vector2(transform.position.x + dir.x * Time.deltaTime * speed, transform.position.y + dir.y * Time.deltaTime * speed);
-            else if (snakeMode)
+            else
             {
-                Vector2 newDir = new Vector2(dir.x, dir.y);
-                transform.eulerAngles = new Vector3(0, 0, -GetAngle(transform.position.x, transform.position.y, transform.position.x + newDir.x * Time.deltaTime * speed, transform.position.y + newDir.y * Time.deltaTime * speed + Mathf.Sin(angle) * 0.005f) + 90);
+                transform.eulerAngles = new Vector3(0, 0, -GetAngle(transform.position.x, transform.position.y, transform.position.x + dir.x * Time.deltaTime * speed, transform.position.y + dir.y * Time.deltaTime * speed + Mathf.Sin(angle) * 0.005f) + 90);
                 // Half the wobble of Projectile and half the phase step, so one wave takes about
                 // 126 frames.
-                transform.position = new Vector2(transform.position.x + newDir.x * Time.deltaTime * speed, transform.position.y + newDir.y * Time.deltaTime * speed + Mathf.Sin(angle) * 0.005f);
+                transform.position = new Vector2(transform.position.x + dir.x * Time.deltaTime * speed, transform.position.y + dir.y * Time.deltaTime * speed + Mathf.Sin(angle) * 0.005f);
                 angle += 0.05f;
             }
         }
@@ -97,7 +96,7 @@ public class Projectile_FireBall : MonoBehaviour
         if (!isHit && (collision.gameObject.tag == "Boss" || collision.gameObject.tag == "Enemy"))
         {
             isHit = true;
-            GameObject tmpEff=Instantiate(effect, (Vector2)transform.position + dir * 0.1f, Quaternion.identity);
+            Instantiate(effect, (Vector2)transform.position + dir * 0.1f, Quaternion.identity);
 
             for (int i = 0; i < servants.Length; i++)
             {
@@ -140,7 +139,7 @@ public class Projectile_FireBall : MonoBehaviour
     protected bool InCircle(float x, float y, float mx, float my, float bSize)
     {
         // The test is strictly less than, so a target exactly splashRange away is not hit.
-        if (LengthPts(x, y, mx, my) < (float)bSize)
+        if (LengthPts(x, y, mx, my) < bSize)
         {
             return true;
         }

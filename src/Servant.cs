@@ -190,62 +190,53 @@ public class Servant : Enemy
         {
             // The attack interval varies by ±3%: attSpeed 2 gives 1.94–2.06 s.
             float attSpeed = Random.Range(stats.attSpeed * 0.97f, stats.attSpeed * 1.03f);
-            float overlapS = skills.overlapSpeed;
-            float rangeS = skills.rangeSpeed;
-            float throwS = skills.throwPlateSpeed;
-            float breathS = skills.breathSpeed;
-            float servantS = skills.servantSpeed;
-            float ghostS = skills.ghostSpeed;
-            float wideS = skills.wideSpeed;
-            float buffS = skills.buffSpeed;
-            float sandWormS = skills.sandWormSpeed;
             ani.SetBool("cast", true);
 
             // Skills are tried in this priority order and at most one starts per call. A skill's
             // timer resets only when that skill starts.
-            if (skills.isOverlapSkill && skills.overlapStartTime + overlapS < Time.time)
+            if (skills.isOverlapSkill && skills.overlapStartTime + skills.overlapSpeed < Time.time)
             {
                 skills.isOverlapCast = true;
                 skills.overlapStartTime = Time.time;
             }
-            else if (skills.isWideSkill && skills.wideStartTime + wideS < Time.time)
+            else if (skills.isWideSkill && skills.wideStartTime + skills.wideSpeed < Time.time)
             {
                 skills.isWideCast = true;
                 skills.wideStartTime = Time.time;
             }
-            else if (skills.isBreathSkill && skills.breathStartTime + breathS < Time.time)
+            else if (skills.isBreathSkill && skills.breathStartTime + skills.breathSpeed < Time.time)
             {
                 // Breath spawns right away here; its cast bar finishes through isBreathCast and
                 // BreathEnd.
                 MakeBreath(skills.breathOb, BossName.Slime);
                 skills.breathStartTime = Time.time;
             }
-            else if (skills.isRangeSkill && skills.rangeStartTime + rangeS < Time.time)
+            else if (skills.isRangeSkill && skills.rangeStartTime + skills.rangeSpeed < Time.time)
             {
                 skills.isRangeCast = true;
                 skills.rangeStartTime = Time.time;
             }
-            else if (skills.isThrowPlateSkill && skills.throwPlateStartTime + throwS < Time.time)
+            else if (skills.isThrowPlateSkill && skills.throwPlateStartTime + skills.throwPlateSpeed < Time.time)
             {
                 skills.isThrowPlateCast = true;
                 skills.throwPlateStartTime = Time.time;
             }
-            else if (skills.isGhostSkill && skills.ghostStartTime + ghostS < Time.time)
+            else if (skills.isGhostSkill && skills.ghostStartTime + skills.ghostSpeed < Time.time)
             {
                 skills.isGhostCast = true;
                 skills.ghostStartTime = Time.time;
             }
-            else if (skills.isBuffSkill && skills.buffStartTime + buffS < Time.time)
+            else if (skills.isBuffSkill && skills.buffStartTime + skills.buffSpeed < Time.time)
             {
                 skills.isBuffCast = true;
                 skills.buffStartTime = Time.time;
             }
-            else if (skills.isSandWormSkill && skills.sandWormStartTime + sandWormS < Time.time)
+            else if (skills.isSandWormSkill && skills.sandWormStartTime + skills.sandWormSpeed < Time.time)
             {
                 skills.isSandWormCast = true;
                 skills.sandWormStartTime = Time.time;
             }
-            else if (skills.isServantSkill && skills.servantStartTime + servantS - skills.servantMinTime < Time.time)
+            else if (skills.isServantSkill && skills.servantStartTime + skills.servantSpeed - skills.servantMinTime < Time.time)
             {
                 ani.SetBool("cast", false);
                 ani.SetBool("cast2", true);
