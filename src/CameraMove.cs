@@ -52,9 +52,9 @@ public class CameraMove : MonoBehaviour {
 
         while (true)
         {
-            if(transform.gameObject.GetComponent<Camera>().orthographicSize >= cameraSize -0.01f)
+            if(gameObject.GetComponent<Camera>().orthographicSize >= cameraSize -0.01f)
             {
-                transform.gameObject.GetComponent<Camera>().orthographicSize = cameraSize;
+                gameObject.GetComponent<Camera>().orthographicSize = cameraSize;
                 transform.position = goalPos;
                 yield break;
             }
@@ -63,8 +63,8 @@ public class CameraMove : MonoBehaviour {
                 // Each frame closes 20% of the remaining gap, so the zoom speed depends on frame
                 // rate. Starting from 3.325, the size comes within 0.01 of 5.625 after about 25
                 // frames, and then both size and position snap.
-                transform.gameObject.GetComponent<Camera>().orthographicSize = Mathf.Lerp(
-                    transform.gameObject.GetComponent<Camera>().orthographicSize, cameraSize, 0.2f);
+                gameObject.GetComponent<Camera>().orthographicSize = Mathf.Lerp(
+                    gameObject.GetComponent<Camera>().orthographicSize, cameraSize, 0.2f);
                 transform.position = Vector3.Lerp(transform.position, goalPos, 0.2f);
             }
             yield return null;

@@ -319,7 +319,7 @@ public class GameManager : MonoBehaviour
                 {
                     for (int i = 0; i < charactor.Length; i++)
                     {
-                        if (charactor[i].gameObject.GetComponent<Charactor>().stats.name == charMoveInfo.charName)
+                        if (charactor[i].stats.name == charMoveInfo.charName)
                         {
                             clickFrame.GetComponent<ClickFrame>().isOn = false;
                         }
@@ -401,31 +401,31 @@ public class GameManager : MonoBehaviour
         for (int i = 0; i < charactor.Length; i++)
         {
             // Only the first matching character is moved; the loop breaks once one is found.
-            if (charactor[i].gameObject.GetComponent<Charactor>().stats.name == moveInfo.charName)
+            if (charactor[i].stats.name == moveInfo.charName)
             {
-                if (charactor[i].gameObject.GetComponent<Charactor>().GetAnimator().GetBool("cast") == true)
+                if (charactor[i].GetAnimator().GetBool("cast") == true)
                 {
-                    if (charactor[i].gameObject.GetComponent<Charactor>().stats.jobDivision != "Medical")
+                    if (charactor[i].stats.jobDivision != "Medical")
                     {
                         // Medical characters keep their cast bar fill when the cast is
                         // interrupted. Every other job's bar resets to zero.
-                        charactor[i].gameObject.GetComponent<Charactor>().castBar.fillAmount = 0;
+                        charactor[i].castBar.fillAmount = 0;
                     }
-                    charactor[i].gameObject.GetComponent<Charactor>().GetAnimator().SetBool("cast", false);
+                    charactor[i].GetAnimator().SetBool("cast", false);
                 }
-                if (charactor[i].gameObject.GetComponent<Charactor>().GetAnimator().GetBool("attack") == true)
+                if (charactor[i].GetAnimator().GetBool("attack") == true)
                 {
-                    charactor[i].gameObject.GetComponent<Charactor>().GetAnimator().SetBool("attack", false);
+                    charactor[i].GetAnimator().SetBool("attack", false);
                 }
                 // A character already walking or dead ignores the new order. The cast and attack
                 // flags above are still cleared first, so even an ignored order stops a cast.
-                if (charactor[i].gameObject.GetComponent<Charactor>().stats.state == "move" ||
-                    charactor[i].gameObject.GetComponent<Charactor>().stats.state == "die")
+                if (charactor[i].stats.state == "move" ||
+                    charactor[i].stats.state == "die")
                 {
                     yield break;
                 }
 
-                charactor[i].gameObject.GetComponent<Charactor>().stats.state = "move";
+                charactor[i].stats.state = "move";
                 isCharactor = true;
                 charIndex = i;
                 // The direction is fixed at the start of the walk. The character follows a
@@ -443,7 +443,7 @@ public class GameManager : MonoBehaviour
 
                 if (moveInfo.isConstSpeed == false)
                 {
-                    speed = charactor[i].gameObject.GetComponent<Charactor>().stats.moveSpeed;
+                    speed = charactor[i].stats.moveSpeed;
                 }
                 else
                 {
@@ -460,7 +460,7 @@ public class GameManager : MonoBehaviour
         // sets it back to "idle".
         while (isCharactor)
         {
-            if (charactor[charIndex].gameObject.GetComponent<Charactor>().stats.state == "die")
+            if (charactor[charIndex].stats.state == "die")
             {
                 break;
             }
@@ -473,7 +473,7 @@ public class GameManager : MonoBehaviour
                 moveInfo.destination.y - 0.1f <= charactor[charIndex].transform.position.y))
             {
                 charactor[charIndex].transform.position = moveInfo.destination;
-                charactor[charIndex].gameObject.GetComponent<Charactor>().stats.state = "idle";
+                charactor[charIndex].stats.state = "idle";
                 charactor[charIndex].gameObject.GetComponent<Animator>().SetBool("walk", false);
                 break;
             }
@@ -557,19 +557,19 @@ public class GameManager : MonoBehaviour
         // slot. Their targetPos stays at (0, 0), and they are still sent there in the final loop.
         for (int i = 0; i < charactor.Length; i++)
         {
-            if (charactor[i].GetComponent<Charactor>().stats.damageType == "tank")
+            if (charactor[i].stats.damageType == "tank")
             {
                 tankCount++;
             }
-            else if (charactor[i].GetComponent<Charactor>().stats.damageType == "sword")
+            else if (charactor[i].stats.damageType == "sword")
             {
                 swordCount++;
             }
-            else if (charactor[i].GetComponent<Charactor>().stats.damageType == "cast")
+            else if (charactor[i].stats.damageType == "cast")
             {
                 castCount++;
             }
-            else if (charactor[i].GetComponent<Charactor>().stats.damageType == "range")
+            else if (charactor[i].stats.damageType == "range")
             {
                 rangeCount++;
             }
@@ -686,8 +686,8 @@ public class GameManager : MonoBehaviour
         for (int i = 0; i < charactor.Length; i++)
         {
             MoveToCoroutine mtc;
-            mtc.charName = charactor[i].GetComponent<Charactor>().stats.name;
-            mtc.damageType = charactor[i].GetComponent<Charactor>().stats.damageType;
+            mtc.charName = charactor[i].stats.name;
+            mtc.damageType = charactor[i].stats.damageType;
             mtc.destination = targetPos[i];
             if (firstMode)
             {
@@ -772,7 +772,7 @@ public class GameManager : MonoBehaviour
 
         for (int i = 0; i < charactor.Length; i++)              // 체인 혹은 중심 설정
         {
-            if (charactor[i].GetComponent<Charactor>().stats.damageType == "tank")
+            if (charactor[i].stats.damageType == "tank")
             {
                 if (charactor[i].stats.haveAgro)
                 {
@@ -821,8 +821,8 @@ public class GameManager : MonoBehaviour
         for (int i = 0; i < charactor.Length; i++)
         {
             MoveToCoroutine mtc;
-            mtc.charName = charactor[i].GetComponent<Charactor>().stats.name;
-            mtc.damageType = charactor[i].GetComponent<Charactor>().stats.damageType;
+            mtc.charName = charactor[i].stats.name;
+            mtc.damageType = charactor[i].stats.damageType;
             mtc.destination = targetPos[i];
             mtc.isConstSpeed = false;
             mtc.speed = 0;

@@ -12,7 +12,7 @@ public class HelpManager : MonoBehaviour {
         size = helps.Length;
         if(helps.Length > 0)
         {
-            MainBackGround.GetComponent<Image>().sprite = helps[count];
+            MainBackGround.sprite = helps[count];
         }
     }
 
@@ -29,7 +29,7 @@ public class HelpManager : MonoBehaviour {
         }
         else
         {
-            MainBackGround.GetComponent<Image>().sprite = helps[count];
+            MainBackGround.sprite = helps[count];
         }
     }
 
@@ -42,7 +42,7 @@ public class HelpManager : MonoBehaviour {
         }
         else
         {
-            MainBackGround.GetComponent<Image>().sprite = helps[count];
+            MainBackGround.sprite = helps[count];
         }
     }
 }

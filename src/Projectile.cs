@@ -103,7 +103,7 @@ public class Projectile : MonoBehaviour
                 collision.gameObject.SendMessage("Demaged", damage, SendMessageOptions.DontRequireReceiver);
                 Instantiate(effect, (Vector2)transform.position + dir * 0.1f, Quaternion.identity);
                 // castCharactor must carry a Casters component.
-                castCharactor.transform.GetComponent<Casters>().AddCumulativeDamage(damage);
+                castCharactor.GetComponent<Casters>().AddCumulativeDamage(damage);
                 Destroy(gameObject);
             }
         }              

@@ -110,7 +110,7 @@ public class Projectile_FireBall : MonoBehaviour
                         servants[i].SendMessage("Demaged", damage, SendMessageOptions.DontRequireReceiver);
                         // The caster is credited once per target hit: a splash on three targets
                         // credits 3 × damage.
-                        castCharactor.transform.GetComponent<Casters>().AddCumulativeDamage(damage);
+                        castCharactor.GetComponent<Casters>().AddCumulativeDamage(damage);
                     }
                 }
             }
@@ -123,7 +123,7 @@ public class Projectile_FireBall : MonoBehaviour
                     boss.transform.position.x, boss.transform.position.y, splashRange))
                 {
                     boss.SendMessage("Demaged", damage, SendMessageOptions.DontRequireReceiver);
-                    castCharactor.transform.GetComponent<Casters>().AddCumulativeDamage(damage);
+                    castCharactor.GetComponent<Casters>().AddCumulativeDamage(damage);
                 }
             }
 

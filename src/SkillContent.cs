@@ -219,43 +219,43 @@ public class SkillContent : MonoBehaviour {
         RaidSkillBtn[] skillBtns = gameObject.GetComponentsInChildren<RaidSkillBtn>();
         for(int i = 0;i < skillBtns.Length; ++i)
         {
-            if((skillBtns[i].GetComponent<RaidSkillBtn>().skillName == "PainRelief") && !isPainRelief)
+            if((skillBtns[i].skillName == "PainRelief") && !isPainRelief)
             {
                 skillBtns[i].gameObject.SetActive(false);
             }
-            if ((skillBtns[i].GetComponent<RaidSkillBtn>().skillName == "Barrier") && !isBarrier)
+            if ((skillBtns[i].skillName == "Barrier") && !isBarrier)
             {
                 skillBtns[i].gameObject.SetActive(false);
             }
-            if ((skillBtns[i].GetComponent<RaidSkillBtn>().skillName == "Celestial") && !isCelestial)
+            if ((skillBtns[i].skillName == "Celestial") && !isCelestial)
             {
                 skillBtns[i].gameObject.SetActive(false);
             }
-            if ((skillBtns[i].GetComponent<RaidSkillBtn>().skillName == "Horn") && !isHorn)
+            if ((skillBtns[i].skillName == "Horn") && !isHorn)
             {
                 skillBtns[i].gameObject.SetActive(false);
             }
-            if ((skillBtns[i].GetComponent<RaidSkillBtn>().skillName == "SmokeShell") && !isSmokeShell)
+            if ((skillBtns[i].skillName == "SmokeShell") && !isSmokeShell)
             {
                 skillBtns[i].gameObject.SetActive(false);
             }
-            if ((skillBtns[i].GetComponent<RaidSkillBtn>().skillName == "Uplift") && !isUplift)
+            if ((skillBtns[i].skillName == "Uplift") && !isUplift)
             {
                 skillBtns[i].gameObject.SetActive(false);
             }
-            if ((skillBtns[i].GetComponent<RaidSkillBtn>().skillName == "Detection") && !isDetection)
+            if ((skillBtns[i].skillName == "Detection") && !isDetection)
             {
                 skillBtns[i].gameObject.SetActive(false);
             }
-            if ((skillBtns[i].GetComponent<RaidSkillBtn>().skillName == "Invincibility") && !isInvincibility)
+            if ((skillBtns[i].skillName == "Invincibility") && !isInvincibility)
             {
                 skillBtns[i].gameObject.SetActive(false);
             }
-            if ((skillBtns[i].GetComponent<RaidSkillBtn>().skillName == "IntensiveCare") && !isIntensiveCare)
+            if ((skillBtns[i].skillName == "IntensiveCare") && !isIntensiveCare)
             {
                 skillBtns[i].gameObject.SetActive(false);
             }
-            if ((skillBtns[i].GetComponent<RaidSkillBtn>().skillName == "TimeDistortion") && !isTimeDistortion)
+            if ((skillBtns[i].skillName == "TimeDistortion") && !isTimeDistortion)
             {
                 skillBtns[i].gameObject.SetActive(false);
             }
