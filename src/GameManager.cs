@@ -225,15 +225,12 @@ public class GameManager : MonoBehaviour
                 }
                 else
                 {
-                    if (nowclickedObject.transform.parent.gameObject == clickedObject)                  // 클릭한 캐릭터가 같을 경우
+                    if (nowclickedObject.transform.parent.gameObject == clickedObject)                  // 클릭한 캐릭터를 한 번더 클릭한 경우
                     {
-                        if (nowclickedObject.transform.parent.gameObject == clickedObject)              // 클릭한 캐릭터를 한 번더 클릭한 경우
-                        {
-                            clickFrame.GetComponent<ClickFrame>().isOn = false;
-                            charMoveInfo.charName = string.Empty;
-                            charMoveInfo.isCharactorClick = false;
-                            clickedObject = null;
-                        }
+                        clickFrame.GetComponent<ClickFrame>().isOn = false;
+                        charMoveInfo.charName = string.Empty;
+                        charMoveInfo.isCharactorClick = false;
+                        clickedObject = null;
                     }
                     else                                                    // 이미 선택한 캐릭터와 다른 캐릭터를 클릭하는 경우
                     {
@@ -456,8 +453,8 @@ public class GameManager : MonoBehaviour
         }
 
         // Runs once per frame until the character arrives or dies. The state is "move" for the
-        // whole walk, and line 385 drops any new move order for the same character until this loop
-        // sets it back to "idle".
+        // whole walk, and the check above drops any new move order for the same character until
+        // this loop sets it back to "idle".
         while (isCharactor)
         {
             if (charactor[charIndex].stats.state == "die")
@@ -502,15 +499,12 @@ public class GameManager : MonoBehaviour
         }
         else
         {
-            if (charactor[charNum].gameObject == clickedObject)                  // 클릭한 캐릭터가 같을 경우
+            if (charactor[charNum].gameObject == clickedObject)                  // 클릭한 캐릭터를 한 번더 클릭한 경우
             {
-                if (charactor[charNum].gameObject == clickedObject)            // 클릭한 캐릭터를 한 번더 클릭한 경우
-                {
-                    clickFrame.GetComponent<ClickFrame>().isOn = false;
-                    charMoveInfo.charName = string.Empty;
-                    charMoveInfo.isCharactorClick = false;
-                    clickedObject = null;
-                }
+                clickFrame.GetComponent<ClickFrame>().isOn = false;
+                charMoveInfo.charName = string.Empty;
+                charMoveInfo.isCharactorClick = false;
+                clickedObject = null;
             }
         }
     }

@@ -204,7 +204,7 @@ public class Priests : Charactor
                     }
                 }
                 break;
-            default:; break;
+            default: break;
 
         }
 
