@@ -122,9 +122,9 @@ public class Casters : Charactor
         if (jobDivision == "Ice" || jobDivision == "Fire")
         {
             damage = Random.Range(stats.damage * 0.9f, stats.damage * 1.1f);
-            float criticalchance = stats.criticalChance;
-            criticalchance = SubSkillUpdateSpeed(RandomSkill.CriChace, criticalchance);
-            if (criticalchance >= Random.Range(0f, 1f))
+            float criticalChance = stats.criticalChance;
+            criticalChance = SubSkillUpdateSpeed(RandomSkill.CriChace, criticalChance);
+            if (criticalChance >= Random.Range(0f, 1f))
             {
                 float criticalDamage = stats.criticalDamage;
                 criticalDamage = SubSkillUpdateSpeed(RandomSkill.CriDamage, criticalDamage);
@@ -200,8 +200,8 @@ public class Casters : Charactor
         // Picks the nearest living servant inside the ring between minRange and range. Servants
         // are considered only when gm.isTargetBoss or the boss's isEmptyServantMode is set.
         Servant[] servants = servantMG.GetComponentsInChildren<Servant>();
-        float length = 0f;
-        float length2 = 0f;
+        float minDistance = 0f;
+        float distance = 0f;
         int servantIndex = -1;
         for (int i = 0; i < servants.Length; ++i)
         {
@@ -211,16 +211,16 @@ public class Casters : Charactor
                 {
                     if (InCircle(transform.position.x, transform.position.y, servants[i].transform.position.x, servants[i].transform.position.y, stats.range) && InCircle(transform.position.x, transform.position.y, servants[i].transform.position.x, servants[i].transform.position.y, stats.minRange) == false)
                     {
-                        length2 = LengthPts(transform.position.x, transform.position.y, servants[i].transform.position.x, servants[i].transform.position.y);
-                        // A length of 0 means nothing is chosen yet, so the first in-range servant
-                        // seeds the minimum. Ties go to the later servant because the check uses
-                        // <=.
-                        if (length == 0)
-                            length = length2;
-                        if (length2 <= length)
+                        distance = LengthPts(transform.position.x, transform.position.y, servants[i].transform.position.x, servants[i].transform.position.y);
+                        // A minDistance of 0 means nothing is chosen yet, so the first in-range
+                        // servant seeds the minimum. Ties go to the later servant because the check
+                        // uses <=.
+                        if (minDistance == 0)
+                            minDistance = distance;
+                        if (distance <= minDistance)
                         {
                             servantIndex = i;
-                            length = length2;
+                            minDistance = distance;
                         }
                     }
                 }
@@ -305,9 +305,9 @@ public class Casters : Charactor
                         this.gameObject.GetComponent<SpriteRenderer>().flipX = false;
 
                     float damage = Random.Range(stats.damage * 0.9f, stats.damage * 1.1f);
-                    float criticalchance = stats.criticalChance;
-                    criticalchance = SubSkillUpdateSpeed(RandomSkill.CriChace, criticalchance);
-                    if (criticalchance >= Random.Range(0f, 1f))
+                    float criticalChance = stats.criticalChance;
+                    criticalChance = SubSkillUpdateSpeed(RandomSkill.CriChace, criticalChance);
+                    if (criticalChance >= Random.Range(0f, 1f))
                     {
                         float criticalDamage = stats.criticalDamage;
                         criticalDamage = SubSkillUpdateSpeed(RandomSkill.CriDamage, criticalDamage);

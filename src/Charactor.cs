@@ -429,9 +429,9 @@ public class Charactor : MonoBehaviour
 
     protected float GetAngle(float x1, float y1, float x2, float y2)
     {
-        float dy = x2 - x1;
-        float dx = y2 - y1;
-        float rad = Mathf.Atan2(dy, dx);
+        float dx = x2 - x1;
+        float dy = y2 - y1;
+        float rad = Mathf.Atan2(dx, dy);
         float deg = rad * Mathf.Rad2Deg;
 
         return deg;

@@ -109,7 +109,7 @@ public class GongDae : MonoBehaviour
     /// Maps a saved sub-skill display name to its RandomSkill value. The match is exact and
     /// case-sensitive, and any unknown or empty name gives RandomSkill.None.
     /// </summary>
-    RandomSkill Farthing(string randomSkill)
+    RandomSkill ToRandomSkill(string randomSkill)
     {
         if (randomSkill == "Execute")
             return RandomSkill.LastHit;
@@ -175,7 +175,7 @@ public class GongDae : MonoBehaviour
                 // each get their own values only because each clone is made right after its write.
                 Defencer.GetComponent<Charactor>().stats.name = playername;
                 Defencer.GetComponent<Charactor>().stats.itemLV = level;
-                Defencer.GetComponent<Charactor>().stats.subSkill.rs = Farthing(ranName);
+                Defencer.GetComponent<Charactor>().stats.subSkill.rs = ToRandomSkill(ranName);
                 Defencer.GetComponent<Charactor>().stats.subSkill.rsrk = (RandomSkillRank)ranRank;
                 // All heroes spawn at the origin under this object. sibilingIndex is a field and
                 // is never reset, so calling this twice would overrun the GongDaeSize array.
@@ -185,7 +185,7 @@ public class GongDae : MonoBehaviour
             {
                 Judgment.GetComponent<Charactor>().stats.name = playername;
                 Judgment.GetComponent<Charactor>().stats.itemLV = level;
-                Judgment.GetComponent<Charactor>().stats.subSkill.rs = Farthing(ranName);
+                Judgment.GetComponent<Charactor>().stats.subSkill.rs = ToRandomSkill(ranName);
                 Judgment.GetComponent<Charactor>().stats.subSkill.rsrk = (RandomSkillRank)ranRank;
                 goSibiling[sibilingIndex++] = Instantiate(Judgment, sponVec, Quaternion.identity, this.transform);
             }
@@ -193,7 +193,7 @@ public class GongDae : MonoBehaviour
             {
                 Survival.GetComponent<Charactor>().stats.name = playername;
                 Survival.GetComponent<Charactor>().stats.itemLV = level;
-                Survival.GetComponent<Charactor>().stats.subSkill.rs = Farthing(ranName);
+                Survival.GetComponent<Charactor>().stats.subSkill.rs = ToRandomSkill(ranName);
                 Survival.GetComponent<Charactor>().stats.subSkill.rsrk = (RandomSkillRank)ranRank;
                 goSibiling[sibilingIndex++] = Instantiate(Survival, sponVec, Quaternion.identity, this.transform);
             }
@@ -201,7 +201,7 @@ public class GongDae : MonoBehaviour
             {
                 Battle.GetComponent<Charactor>().stats.name = playername;
                 Battle.GetComponent<Charactor>().stats.itemLV = level;
-                Battle.GetComponent<Charactor>().stats.subSkill.rs = Farthing(ranName);
+                Battle.GetComponent<Charactor>().stats.subSkill.rs = ToRandomSkill(ranName);
                 Battle.GetComponent<Charactor>().stats.subSkill.rsrk = (RandomSkillRank)ranRank;
                 goSibiling[sibilingIndex++] = Instantiate(Battle, sponVec, Quaternion.identity, this.transform);
             }
@@ -209,7 +209,7 @@ public class GongDae : MonoBehaviour
             {
                 Anger.GetComponent<Charactor>().stats.name = playername;
                 Anger.GetComponent<Charactor>().stats.itemLV = level;
-                Anger.GetComponent<Charactor>().stats.subSkill.rs = Farthing(ranName);
+                Anger.GetComponent<Charactor>().stats.subSkill.rs = ToRandomSkill(ranName);
                 Anger.GetComponent<Charactor>().stats.subSkill.rsrk = (RandomSkillRank)ranRank;
                 goSibiling[sibilingIndex++] = Instantiate(Anger, sponVec, Quaternion.identity, this.transform);
             }
@@ -217,7 +217,7 @@ public class GongDae : MonoBehaviour
             {
                 Fight.GetComponent<Charactor>().stats.name = playername;
                 Fight.GetComponent<Charactor>().stats.itemLV = level;
-                Fight.GetComponent<Charactor>().stats.subSkill.rs = Farthing(ranName);
+                Fight.GetComponent<Charactor>().stats.subSkill.rs = ToRandomSkill(ranName);
                 Fight.GetComponent<Charactor>().stats.subSkill.rsrk = (RandomSkillRank)ranRank;
                 goSibiling[sibilingIndex++] = Instantiate(Fight, sponVec, Quaternion.identity, this.transform);
             }
@@ -225,7 +225,7 @@ public class GongDae : MonoBehaviour
             {
                 Poison.GetComponent<Charactor>().stats.name = playername;
                 Poison.GetComponent<Charactor>().stats.itemLV = level;
-                Poison.GetComponent<Charactor>().stats.subSkill.rs = Farthing(ranName);
+                Poison.GetComponent<Charactor>().stats.subSkill.rs = ToRandomSkill(ranName);
                 Poison.GetComponent<Charactor>().stats.subSkill.rsrk = (RandomSkillRank)ranRank;
                 goSibiling[sibilingIndex++] = Instantiate(Poison, sponVec, Quaternion.identity, this.transform);
             }
@@ -233,7 +233,7 @@ public class GongDae : MonoBehaviour
             {
                 Assassination.GetComponent<Charactor>().stats.name = playername;
                 Assassination.GetComponent<Charactor>().stats.itemLV = level;
-                Assassination.GetComponent<Charactor>().stats.subSkill.rs = Farthing(ranName);
+                Assassination.GetComponent<Charactor>().stats.subSkill.rs = ToRandomSkill(ranName);
                 Assassination.GetComponent<Charactor>().stats.subSkill.rsrk = (RandomSkillRank)ranRank;
                 goSibiling[sibilingIndex++] = Instantiate(Assassination, sponVec, Quaternion.identity, this.transform);
             }
@@ -241,7 +241,7 @@ public class GongDae : MonoBehaviour
             {
                 Ice.GetComponent<Charactor>().stats.name = playername;
                 Ice.GetComponent<Charactor>().stats.itemLV = level;
-                Ice.GetComponent<Charactor>().stats.subSkill.rs = Farthing(ranName);
+                Ice.GetComponent<Charactor>().stats.subSkill.rs = ToRandomSkill(ranName);
                 Ice.GetComponent<Charactor>().stats.subSkill.rsrk = (RandomSkillRank)ranRank;
                 goSibiling[sibilingIndex++] = Instantiate(Ice, sponVec, Quaternion.identity, this.transform);
             }
@@ -249,7 +249,7 @@ public class GongDae : MonoBehaviour
             {
                 Mental.GetComponent<Charactor>().stats.name = playername;
                 Mental.GetComponent<Charactor>().stats.itemLV = level;
-                Mental.GetComponent<Charactor>().stats.subSkill.rs = Farthing(ranName);
+                Mental.GetComponent<Charactor>().stats.subSkill.rs = ToRandomSkill(ranName);
                 Mental.GetComponent<Charactor>().stats.subSkill.rsrk = (RandomSkillRank)ranRank;
                 goSibiling[sibilingIndex++] = Instantiate(Mental, sponVec, Quaternion.identity, this.transform);
             }
@@ -257,7 +257,7 @@ public class GongDae : MonoBehaviour
             {
                 Jinny.GetComponent<Charactor>().stats.name = playername;
                 Jinny.GetComponent<Charactor>().stats.itemLV = level;
-                Jinny.GetComponent<Charactor>().stats.subSkill.rs = Farthing(ranName);
+                Jinny.GetComponent<Charactor>().stats.subSkill.rs = ToRandomSkill(ranName);
                 Jinny.GetComponent<Charactor>().stats.subSkill.rsrk = (RandomSkillRank)ranRank;
                 goSibiling[sibilingIndex++] = Instantiate(Jinny, sponVec, Quaternion.identity, this.transform);
             }
@@ -265,7 +265,7 @@ public class GongDae : MonoBehaviour
             {
                 Holy.GetComponent<Charactor>().stats.name = playername;
                 Holy.GetComponent<Charactor>().stats.itemLV = level;
-                Holy.GetComponent<Charactor>().stats.subSkill.rs = Farthing(ranName);
+                Holy.GetComponent<Charactor>().stats.subSkill.rs = ToRandomSkill(ranName);
                 Holy.GetComponent<Charactor>().stats.subSkill.rsrk = (RandomSkillRank)ranRank;
                 goSibiling[sibilingIndex++] = Instantiate(Holy, sponVec, Quaternion.identity, this.transform);
             }
@@ -273,7 +273,7 @@ public class GongDae : MonoBehaviour
             {
                 Medical.GetComponent<Charactor>().stats.name = playername;
                 Medical.GetComponent<Charactor>().stats.itemLV = level;
-                Medical.GetComponent<Charactor>().stats.subSkill.rs = Farthing(ranName);
+                Medical.GetComponent<Charactor>().stats.subSkill.rs = ToRandomSkill(ranName);
                 Medical.GetComponent<Charactor>().stats.subSkill.rsrk = (RandomSkillRank)ranRank;
                 goSibiling[sibilingIndex++] = Instantiate(Medical, sponVec, Quaternion.identity, this.transform);
             }
@@ -281,7 +281,7 @@ public class GongDae : MonoBehaviour
             {
                 Sniping.GetComponent<Charactor>().stats.name = playername;
                 Sniping.GetComponent<Charactor>().stats.itemLV = level;
-                Sniping.GetComponent<Charactor>().stats.subSkill.rs = Farthing(ranName);
+                Sniping.GetComponent<Charactor>().stats.subSkill.rs = ToRandomSkill(ranName);
                 Sniping.GetComponent<Charactor>().stats.subSkill.rsrk = (RandomSkillRank)ranRank;
                 goSibiling[sibilingIndex++] = Instantiate(Sniping, sponVec, Quaternion.identity, this.transform);
             }
@@ -289,7 +289,7 @@ public class GongDae : MonoBehaviour
             {
                 Fire.GetComponent<Charactor>().stats.name = playername;
                 Fire.GetComponent<Charactor>().stats.itemLV = level;
-                Fire.GetComponent<Charactor>().stats.subSkill.rs = Farthing(ranName);
+                Fire.GetComponent<Charactor>().stats.subSkill.rs = ToRandomSkill(ranName);
                 Fire.GetComponent<Charactor>().stats.subSkill.rsrk = (RandomSkillRank)ranRank;
                 goSibiling[sibilingIndex++] = Instantiate(Fire, sponVec, Quaternion.identity, this.transform);
             }

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class MGManager : MonoBehaviour
 {
-    // GongDae.Farthing이 아는 패시브 이름들
+    // GongDae.ToRandomSkill이 아는 패시브 이름들
     private static readonly string[] passiveNames =
     {
         "Execute", "Vanguard", "Deadly Dexterity", "Gifted Speed", "Vampire", "A light foot",

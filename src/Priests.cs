@@ -120,9 +120,9 @@ public class Priests : Charactor
             finalHeal = Random.Range(stats.damage * 0.9f, stats.damage * 1.1f);
 
             /* 치명타 공격력 */
-            float criDa = stats.criticalChance;
-            criDa = SubSkillUpdateSpeed(RandomSkill.CriChace, criDa);
-            if (criDa >= Random.Range(0, 1f))
+            float criticalChance = stats.criticalChance;
+            criticalChance = SubSkillUpdateSpeed(RandomSkill.CriChace, criticalChance);
+            if (criticalChance >= Random.Range(0, 1f))
             {
                 float critical = stats.criticalDamage;
                 critical = SubSkillUpdateSpeed(RandomSkill.CriDamage, critical);
@@ -143,19 +143,19 @@ public class Priests : Charactor
     /// Finishes the cast: Holy gives one large heal to the chosen ally, Jinny heals every living
     /// ally within half range; any other job only resets.
     /// </summary>
-    public void BigSkill(string JobDivision)
+    public void BigSkill(string jobDivision)
     {
         float finalDamage;
         
-        switch (JobDivision)
+        switch (jobDivision)
         {
             case "Holy":
                 finalDamage = Random.Range(stats.damage * 0.9f, stats.damage * 1.1f);
 
                 /* 치명타 공격력 */
-                float criDa = stats.criticalChance;
-                criDa = SubSkillUpdateSpeed(RandomSkill.CriChace, criDa);
-                if (criDa >= Random.Range(0, 1f))
+                float criticalChance = stats.criticalChance;
+                criticalChance = SubSkillUpdateSpeed(RandomSkill.CriChace, criticalChance);
+                if (criticalChance >= Random.Range(0, 1f))
                 {
                     float critical = stats.criticalDamage;
                     critical = SubSkillUpdateSpeed(RandomSkill.CriDamage, critical);
@@ -175,9 +175,9 @@ public class Priests : Charactor
                 finalDamage = Random.Range(stats.damage * 0.9f, stats.damage * 1.1f);
 
                 /* 치명타 공격력 */
-                criDa = stats.criticalChance;
-                criDa = SubSkillUpdateSpeed(RandomSkill.CriChace, criDa);
-                if (criDa >= Random.Range(0, 1f))
+                criticalChance = stats.criticalChance;
+                criticalChance = SubSkillUpdateSpeed(RandomSkill.CriChace, criticalChance);
+                if (criticalChance >= Random.Range(0, 1f))
                 {
                     float critical = stats.criticalDamage;
                     critical = SubSkillUpdateSpeed(RandomSkill.CriDamage, critical);
@@ -322,9 +322,9 @@ public class Priests : Charactor
                         float finalHeal = Random.Range(stats.damage * 0.9f, stats.damage * 1.1f);
 
                         /* 치명타 공격력 */
-                        float criDa = stats.criticalChance;
-                        criDa = SubSkillUpdateSpeed(RandomSkill.CriChace, criDa);
-                        if (criDa >= Random.Range(0, 1f))
+                        float criticalChance = stats.criticalChance;
+                        criticalChance = SubSkillUpdateSpeed(RandomSkill.CriChace, criticalChance);
+                        if (criticalChance >= Random.Range(0, 1f))
                         {
                             float critical = stats.criticalDamage;
                             critical = SubSkillUpdateSpeed(RandomSkill.CriDamage, critical);

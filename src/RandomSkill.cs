@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Passive kinds; GongDae.Farthing maps the saved names to them.
+/// Passive kinds; GongDae.ToRandomSkill maps the saved names to them.
 /// </summary>
 public enum RandomSkill
 {

@@ -96,9 +96,9 @@ public class Warriors : Charactor
         if (jobDivision == "Fight")
         {
             finalDamage = Random.Range(stats.damage * 0.9f, stats.damage * 1.1f);
-            float criDa = stats.criticalChance;
-            criDa = SubSkillUpdateSpeed(RandomSkill.CriChace, criDa);
-            if (criDa >= Random.Range(0, 1f))
+            float criticalChance = stats.criticalChance;
+            criticalChance = SubSkillUpdateSpeed(RandomSkill.CriChace, criticalChance);
+            if (criticalChance >= Random.Range(0, 1f))
             {
                 float critical = stats.criticalDamage;
                 critical = SubSkillUpdateSpeed(RandomSkill.CriDamage, critical);
@@ -208,11 +208,11 @@ public class Warriors : Charactor
         Servant[] serv = servantMG.GetComponentsInChildren<Servant>();
         bool bossOn = false;
         // Slots left at -1 are skipped when damage is dealt.
-        int[] multiCount = new int[serv.Length];
+        int[] targetIndex = new int[serv.Length];
         int j = 0;
-        for (int i = 0; i < multiCount.Length; i++)
+        for (int i = 0; i < targetIndex.Length; i++)
         {
-            multiCount[i] = -1;
+            targetIndex[i] = -1;
         }
         for (int i = 0; i < serv.Length; i++)
         {
@@ -242,7 +242,7 @@ public class Warriors : Charactor
                     {
                         break;
                     }
-                    multiCount[j] = i;
+                    targetIndex[j] = i;
                     j++;
                 }
             }
@@ -281,7 +281,7 @@ public class Warriors : Charactor
         }
         if (stats.state == "idle")
         {
-            MultiDamageFormula(serv, multiCount, j, bossOn);
+            MultiDamageFormula(serv, targetIndex, j, bossOn);
             ani.SetBool("walk", false);
         }
         // Nothing hittable in range makes the warrior walk toward enemies instead.
@@ -300,7 +300,7 @@ public class Warriors : Charactor
 
         float minDistance = 0;
         float distance = 0;
-        int Ncount = -1;
+        int nearestIndex = -1;
         for (int i = 0; i < serv.Length; i++)
         {
             if (!serv[i].GetIsDead())
@@ -327,15 +327,15 @@ public class Warriors : Charactor
                     // Using <= lets the later of equal-distance servants win.
                     if (distance <= minDistance)
                     {
-                        Ncount = i;
+                        nearestIndex = i;
                         minDistance = distance;
                     }
                 }
             }
         }
-        if (Ncount != -1)
+        if (nearestIndex != -1)
         {
-            if (serv[Ncount].GetIsDead())
+            if (serv[nearestIndex].GetIsDead())
             {
                 ani.SetBool("attack", false);
             }
@@ -343,7 +343,7 @@ public class Warriors : Charactor
             {
                 if(stats.state == "idle")
                 {
-                    enemyOb = DamageFormula(serv[Ncount]);
+                    enemyOb = DamageFormula(serv[nearestIndex]);
                     ani.SetBool("walk", false);
                 }
             }
@@ -390,20 +390,20 @@ public class Warriors : Charactor
     }
 
     /* 데미지 계산 (다중) */
-    private void MultiDamageFormula(Enemy[] enemy, int[] agroIndex, int multiCount, bool canHitBoss)
+    private void MultiDamageFormula(Enemy[] enemy, int[] targetIndex, int targetCount, bool canHitBoss)
     {
         float attackRandomSpeed = Random.Range(stats.attSpeed * buffdebuff.timeDistortion * 0.95f, stats.attSpeed * buffdebuff.timeDistortion * 1.05f);
         attackRandomSpeed = SubSkillUpdateSpeed(RandomSkill.AttSpeed, attackRandomSpeed);
         // One damage roll is shared by every target of this swing, and each hit adds its own vomit
         // heal.
-        if (attackStartTime + attackRandomSpeed < Time.time && multiCount > 0)
+        if (attackStartTime + attackRandomSpeed < Time.time && targetCount > 0)
         {
             float finalDamage = Random.Range(stats.damage * 0.9f, stats.damage * 1.1f);
 
             /* 치명타 공격력 */
-            float criDa = stats.criticalChance;
-            criDa = SubSkillUpdateSpeed(RandomSkill.CriChace, criDa);
-            if (criDa >= Random.Range(0, 1f))
+            float criticalChance = stats.criticalChance;
+            criticalChance = SubSkillUpdateSpeed(RandomSkill.CriChace, criticalChance);
+            if (criticalChance >= Random.Range(0, 1f))
             {
                 float critical = stats.criticalDamage;
                 critical = SubSkillUpdateSpeed(RandomSkill.CriDamage, critical);
@@ -419,10 +419,10 @@ public class Warriors : Charactor
             vomit *= finalDamage;
             for (int i = 0; i < enemy.Length; i++)
             {
-                if (agroIndex[i] != -1)
+                if (targetIndex[i] != -1)
                 {
-                    Instantiate(particleOb, AttackEffectPosition(transform.position, enemy[agroIndex[i]].transform.position, stats.range), Quaternion.identity);
-                    enemy[agroIndex[i]].SendMessage("Demaged", finalDamage, SendMessageOptions.DontRequireReceiver);
+                    Instantiate(particleOb, AttackEffectPosition(transform.position, enemy[targetIndex[i]].transform.position, stats.range), Quaternion.identity);
+                    enemy[targetIndex[i]].SendMessage("Demaged", finalDamage, SendMessageOptions.DontRequireReceiver);
                     if (vomit > 0)
                     {
                         Healed(vomit);
@@ -492,9 +492,9 @@ public class Warriors : Charactor
             float finalDamage = Random.Range(stats.damage * 0.9f, stats.damage * 1.1f);
 
             /* 치명타 공격력 */
-            float criDa = stats.criticalChance;
-            criDa = SubSkillUpdateSpeed(RandomSkill.CriChace, criDa);
-            if (criDa >= Random.Range(0, 1f))
+            float criticalChance = stats.criticalChance;
+            criticalChance = SubSkillUpdateSpeed(RandomSkill.CriChace, criticalChance);
+            if (criticalChance >= Random.Range(0, 1f))
             {
                 float critical = stats.criticalDamage;
                 critical = SubSkillUpdateSpeed(RandomSkill.CriDamage, critical);
