@@ -355,8 +355,7 @@ public class Casters : Charactor
                 }
                 else
                 {
-                    // Mental keeps its attack animation on between shots, so its state does not
-                    // drop back to idle, which would clear the stacks.
+                    // Mental keeps its attack animation on between shots.
                     if (stats.jobDivision != "Mental")
                         ani.SetBool("attack", false);
                 }

@@ -398,7 +398,7 @@ public class Charactor : MonoBehaviour
         float[] y = new float[360];
         for (int i = 0; i < 360; i++)
         {
-            float angle = i * 3.141592f / 180;
+            float angle = i * Mathf.Deg2Rad;
             x[i] = stats.range * Mathf.Cos(angle);
             y[i] = stats.range * Mathf.Sin(angle);
         }

@@ -156,7 +156,7 @@ public class Projectile_FireBall : MonoBehaviour
         float[] y = new float[360];
         for (int i = 0; i < 360; i++)
         {
-            float angle = i * 3.141592f / 180;
+            float angle = i * Mathf.Deg2Rad;
             x[i] = (splashRange) * Mathf.Cos(angle);
             y[i] = (splashRange) * Mathf.Sin(angle);
         }
