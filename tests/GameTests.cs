@@ -1,4 +1,4 @@
-// One test per job of shared/JOBS.md, each run through the Player's scenes as a player would.
+// One test per thing the game offers, each run through the Player's scenes as a player would.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -6,10 +6,10 @@ using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 
-public class JobTests
+public class GameTests
 {
     [Fact]
-    public void Job01_LogoFadesThenLoadsSelect()
+    public void LogoFadesThenLoadsSelect()
     {
         using var p = new Play(null);
         p.Do("scene Logo", "wait 0.8");
@@ -22,7 +22,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job02_HelpPagesAndLeavesAtEitherEnd()
+    public void HelpPagesAndLeavesAtEitherEnd()
     {
         using var p = new Play(null);
         p.Do("scene Help", "press Next");
@@ -33,7 +33,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job03_RaidLoadsPartyBossButtonsFramesAndBriefing()
+    public void RaidLoadsPartyBossButtonsFramesAndBriefing()
     {
         using var p = new Play(3, hard: true);
         p.Do("scene Raid", "wait 26");
@@ -66,7 +66,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job04_StartPansZoomsShowsUiAndSpreadsTheParty()
+    public void StartPansZoomsShowsUiAndSpreadsTheParty()
     {
         using var p = new Play();
         p.Do("scene Raid", "wait 1");
@@ -96,7 +96,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job05_SelectAndMoveHeroes()
+    public void SelectAndMoveHeroes()
     {
         using var p = new Play();
         p.Fight();
@@ -138,7 +138,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job06_FormationsAggroAndTarget()
+    public void FormationsAggroAndTarget()
     {
         using var p = new Play();
         p.Fight();
@@ -178,7 +178,7 @@ public class JobTests
     [Theory]
     [InlineData(Play.Sample)]
     [InlineData(MixedParty)]
-    public void Job07_HeroesFightByJob(string party)
+    public void HeroesFightByJob(string party)
     {
         using var p = new Play(prefs: party.Contains('=') ? party : Play.Party(party.Split(',')));
         p.Fight();
@@ -199,7 +199,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job08_BossPhasesByHealthWithChatLines()
+    public void BossPhasesByHealthWithChatLines()
     {
         using var p = new Play();
         p.Fight();
@@ -219,7 +219,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job09_ServantsSpawnHitAndDieWithTheBoss()
+    public void ServantsSpawnHitAndDieWithTheBoss()
     {
         using var p = new Play(9);
         p.Fight();
@@ -244,7 +244,7 @@ public class JobTests
     public const string SkillParty = "Poison,Mental,Medical,Jinny,Holy,Battle,Assassination,Fighter,Sniper,Ice";
 
     [Fact]
-    public void Job10_RaidSkillsAndTheirCooldowns()
+    public void RaidSkillsAndTheirCooldowns()
     {
         using var p = new Play(prefs: Play.Party(SkillParty.Split(',')));
         p.Fight();
@@ -286,7 +286,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_HeroDeathIsCountedAndSaidWithIcons()
+    public void HeroDeathIsCountedAndSaidWithIcons()
     {
         using var p = new Play();
         p.Fight();
@@ -317,7 +317,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_KonTailShootsPoisonAtTheBoss()
+    public void KonTailShootsPoisonAtTheBoss()
     {
         using var p = new Play(13);
         p.Fight();
@@ -340,7 +340,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job13_PauseResumeAndGiveUp()
+    public void PauseResumeAndGiveUp()
     {
         using var p = new Play();
         p.Fight();
@@ -361,7 +361,7 @@ public class JobTests
     [InlineData("OK", "scene Select")]
     [InlineData("Retry", "scene Raid")]
     [InlineData("Exit", "application quit")]
-    public void Job14_WinShowsGoldSavesLevelsAndLeaves(string button, string then)
+    public void WinShowsGoldSavesLevelsAndLeaves(string button, string then)
     {
         using var p = new Play(2, prefs: Play.Sample.Replace("Gold=5000", "Gold=1200"));
         p.Fight();
@@ -391,7 +391,7 @@ public class JobTests
     [Theory]
     [InlineData(ShowResult.Finished)]
     [InlineData(ShowResult.Skipped)]
-    public void Job15_RewardedAdRedrawsThePassives(ShowResult result)
+    public void RewardedAdRedrawsThePassives(ShowResult result)
     {
         using var p = new Play(null);
         var before = p.Saved();
@@ -417,7 +417,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job16_SmallViews()
+    public void SmallViews()
     {
         using var p = new Play(null);
         p.Do("scene Select");
