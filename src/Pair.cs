@@ -17,4 +17,4 @@ public class Pair<T, U>
 
     public T First { get; set; }
     public U Second { get; set; }
-};
+}

@@ -1,4 +1,4 @@
-// The rules the jobs rest on, related cases grouped, each reached through the Player's scenes.
+// The rules the game rests on, related cases grouped, each reached through the Player's scenes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
